@@ -1,0 +1,11 @@
+using System;
+
+namespace PeldeZo
+{
+    public class FileCheckFailedException : Exception
+    {
+        public FileCheckFailedException()
+        {
+        }
+    }
+}
