@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using b;
+using DnTradosStudio;
+using DnTradosStudio.Setup;
+using DnTradosStudio.TMInternals;
+using Pass.AddIn.Core;
+using PExceptionLogger;
+using Xunit;
+
+namespace Tests.DnTradosStudio
+{
+	/// <summary>AddInComponent and Module1 hold static state: this collection runs alone.</summary>
+	[CollectionDefinition("DnTradosStudio", DisableParallelization = true)]
+	public class DnTradosStudioCollection
+	{
+	}
+
+	/// <summary>
+	/// T1–T6 as Passolo calls them: Module1 finds DnTradosStudio.dll in the tests' folder and initializes it
+	/// with a data folder holding the settings, then forwards the translation functions to it.
+	/// </summary>
+	[Collection("DnTradosStudio")]
+	public unsafe class TranslationsComponentTests : IDisposable
+	{
+		private const int EnUS = 0x0409, DeDE = 0x0407, FrFR = 0x040C, Unknown = 0x1000;
+		private readonly string _Folder = Path.Combine(Path.GetTempPath(), "dnts-" + Guid.NewGuid().ToString("N"));
+		private readonly CPAIApplicationTools _AppTools = new CPAIApplicationTools();
+		private readonly CPAIInit _Init = new CPAIInit();
+		private int _Result;
+
+		public TranslationsComponentTests()
+		{
+			Directory.CreateDirectory(Path.Combine(_Folder, "server"));
+			WriteTM("a.xml", "de-DE", "Open the file=Datei öffnen", "Open the files=Dateien öffnen");
+			WriteTM("server/s.xml", "de-DE", "Open the file=Die Datei öffnen");
+			WriteTM("f.xml", "fr-FR", "Open the file=Ouvrir le fichier");
+			File.WriteAllText(Path.Combine(_Folder, SDLServerInfoList.FileName), "<Servers><Server name='Local' uri='" + Path.Combine(_Folder, "server") + "'/></Servers>");
+		}
+
+		public void Dispose()
+		{
+			Module1.PAIFN_Exit();
+			Directory.Delete(_Folder, true);
+		}
+
+		private void WriteTM(string file, string target, params string[] units)
+		{
+			new XElement("tm", new XAttribute("source", "en-US"), new XAttribute("target", target),
+				units.Select(u => new XElement("tu", new XElement("source", u.Split('=')[0]), new XElement("target", u.Split('=')[1])))).Save(Path.Combine(_Folder, file));
+		}
+
+		/// <summary>Passolo's start: the add-ins of the tests' folder enumerated, DnTradosStudio switched to and initialized.</summary>
+		private void Initialize(string moreTMs = "")
+		{
+			File.WriteAllText(Path.Combine(_Folder, AddinSetup.FileName), "<TradosStudio><LanguagePair source='en-US' target='de-DE'><Update user='PassoloUser'/>"
+				+ "<TM name='A' path='" + Path.Combine(_Folder, "a.xml") + "'/><TM type='Server' server='Local' name='S' path='s.xml' penalty='5' update='false'/>" + moreTMs + "</LanguagePair>"
+				+ "<LanguagePair source='en-US' target='fr-FR' active='false'><TM name='F' path='" + Path.Combine(_Folder, "f.xml") + "'/></LanguagePair></TradosStudio>");
+			_AppTools.SetProperty(ATProperties.INIT_ADDINSPATH, Path.GetDirectoryName(typeof(AddInComponent).Assembly.Location));
+			_AppTools.SetProperty(ATProperties.INIT_USERNAME, "Anna");
+			_AppTools.SetProperty(ATProperties.INIT_ADDINDATAPATH, _Folder);
+			Module1.PAIFN_SwitchAddIn(uint.MaxValue);
+			Module1.PAIFN_Initialize(null, (IPAIApplicationTools*)(void*)_AppTools.GetPtr(), null);
+			PAISTRUCT_ADDININFO info = new PAISTRUCT_ADDININFO();
+			for(int n = 0; Module1.PAIFN_EnumAddIns(n, &info) == 0; n++)
+			{
+				if(new string((char*)((byte*)&info + 4)).EndsWith("DnTradosStudio.dll"))
+					Module1.PAIFN_SwitchAddIn((uint)*(int*)&info);
+			}
+			_Result = Module1.PAIFN_Initialize((PAISTRUCT_INIT*)(void*)_Init.GetPtr(), (IPAIApplicationTools*)(void*)_AppTools.GetPtr(), (IPAIAddIn*)(void*)new CPAIAddIn().GetPtr());
+		}
+
+		/// <summary>PAIFN_Translate (a pre-translation where asked) or PAIFN_GetConcordances; the matches that came back.</summary>
+		private string[] Request(string text, string kind = "fuzzy", int target = DeDE, int capacity = 0)
+		{
+			CPAITranslations trans = new CPAITranslations { SourceLanguage = EnUS, TargetLanguage = target, IsPretranslation = kind == "pretranslate", Capacity = capacity };
+			fixed(char* str = text)
+			{
+				IPAITranslations* ptr = (IPAITranslations*)(void*)trans.GetPtr();
+				Assert.Equal(0, kind == "concordance" ? Module1.PAIFN_GetConcordances(str, 50, 5, ptr) : Module1.PAIFN_Translate(str, 70, 5, ptr));
+			}
+			return trans.Matches.Select(m => m.ToString()).ToArray();
+		}
+
+		private int Store(string source, string target, int targetLanguage = DeDE)
+		{
+			fixed(char* src = source, trn = target)
+				return Module1.PAIFN_StoreTranslation(src, trn, EnUS, (ushort)targetLanguage, 0);
+		}
+
+		[Theory]
+		[InlineData(DeDE, "Trados Studio: A|Trados Studio: S")]
+		[InlineData(FrFR, "")]
+		public void T1_Initialize_LoadsTheLanguagePairsOfTheDataFolder(int target, string origins)
+		{
+			Initialize();
+
+			Assert.Equal(0, _Result);
+			Assert.Equal("Trados Studio", _Init.Name);
+			Assert.Equal(origins, string.Join("|", Request("Open the file", "fuzzy", target).Select(m => m.Split('(')[1].TrimEnd(')')).Distinct()));
+		}
+
+		[Theory]
+		[InlineData(1, false, "100% Open the file -> Datei öffnen (Trados Studio: A)")]
+		[InlineData(0, true, "")]
+		public void T2_PreTranslation_StopsWhenFullOrAborted(int capacity, bool abort, string expected)
+		{
+			Initialize();
+			if(abort)
+				Assert.Equal(0, Module1.PAIFN_AbortFunction(0));
+
+			Assert.Equal(expected, string.Join("|", Request("Open the file", "pretranslate", DeDE, capacity)));
+			Assert.Equal(3, Request("Open the file", "pretranslate").Length);
+		}
+
+		[Fact]
+		public void T3_Translate_SendsFuzzyMatchesToTheRequest()
+		{
+			Initialize();
+
+			Assert.Equal(new[] { "100% Open the file -> Datei öffnen (Trados Studio: A)", "92% Open the files -> Dateien öffnen (Trados Studio: A)", "95% Open the file -> Die Datei öffnen (Trados Studio: S)" }, Request("Open the file"));
+		}
+
+		[Fact]
+		public void T4_GetConcordances_SendsUnitsHoldingTheWords()
+		{
+			Initialize();
+
+			Assert.Equal(new[] { "100% Open the files -> Dateien öffnen (Trados Studio: A)", "50% Open the file -> Datei öffnen (Trados Studio: A)" }, Request("files open", "concordance"));
+		}
+
+		[Fact]
+		public void T5_StoreTranslation_StoredUnitIsFoundAgain()
+		{
+			Initialize();
+
+			Assert.Equal(0, Store("Print the file", "Datei drucken"));
+
+			Assert.Equal("100% Print the file -> Datei drucken (Trados Studio: A)", Request("Print the file")[0]);
+			Assert.Equal("Anna", (string)XDocument.Load(Path.Combine(_Folder, "a.xml")).Root.Elements("tu").Last().Attribute("changed"));
+			Assert.Equal(1, XDocument.Load(Path.Combine(_Folder, "server/s.xml")).Root.Elements("tu").Count());
+		}
+
+		[Fact]
+		public void T6_TMError_IsWrittenToPassolosLogAndTheAddinLog()
+		{
+			Initialize("<TM name='Gone' path='" + Path.Combine(_Folder, "gone.xml") + "'/>");
+
+			Assert.Equal(3, Request("Open the file").Length);
+
+			Assert.StartsWith("error: Trados Studio TM \"Gone\" cannot be opened: ", _AppTools.Log.Single().ToString());
+			Assert.Contains("TradosStudioTM.OpenTradosStudioTM: FileNotFoundException", File.ReadAllText(Path.Combine(_Folder, AddinLogger.FileName)));
+		}
+
+		[Theory]
+		[InlineData("store", "Store Translation")]
+		[InlineData("fuzzy", "Fuzzy search")]
+		[InlineData("concordance", "Concordance search")]
+		[InlineData("pretranslate", "Pre-translation")]
+		public void JobThatThrows_IsFailedAndLoggedToTheAddinLog(string kind, string context)
+		{
+			Initialize();
+
+			if(kind == "store")
+				Assert.Equal(0, Store("Open", "Öffnen", Unknown));
+			else
+				Assert.Empty(Request("Open the file", kind, Unknown));
+
+			Assert.Contains(" " + context + ": Exception: Culture ID 4096", File.ReadAllText(Path.Combine(_Folder, AddinLogger.FileName)));
+			Assert.Empty(_AppTools.Log);
+		}
+	}
+}
