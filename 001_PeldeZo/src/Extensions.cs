@@ -220,7 +220,7 @@ namespace PeldeZo
             return forms;
         }
 
-        internal static void SetLineInfo(this PrimitiveLocator pl, JObject jdom, int offsetLine, int offsetColumn)
+        internal static void SetLineInfo(this PrimitiveLocator pl, JObject jdom, int offsetLine = 0, int offsetColumn = 0)
         {
             if (jdom == null)
                 return;
@@ -234,7 +234,7 @@ namespace PeldeZo
                 return;
 
             pl.Line = offsetLine + li.LineNumber - 1;
-            pl.Column = offsetColumn + li.LinePosition - (pl.Length + 2);
+            pl.Column = offsetColumn + li.LinePosition - (pl.Length + 1);
 
             var plVal = pl.TextValue;
             if (plVal.IndexOfAny(EscapeCharsReplace.Keys.ToArray()) == -1)

@@ -73,92 +73,92 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     public static extern unsafe void* EncodePointer(void* Ptr);
 
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // MSVCR100.dll "??3@YAXPAX@Z" (operator delete): no CRT under Mono, the memory comes from AllocHGlobal
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void delete(void* p0);
+    internal static unsafe void delete(void* p0) => Marshal.FreeHGlobal((IntPtr)p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "EnableWindow", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     internal static extern unsafe int EnableWindow(HWND__* p0, int p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "SetWindowPos", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int SetWindowPos(HWND__* p0, HWND__* p1, int p2, int p3, int p4, int p5, uint p6);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "ScreenToClient", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern unsafe int ScreenToClient(HWND__* p0, tagPOINT* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "ClientToScreen", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern unsafe int ClientToScreen(HWND__* p0, tagPOINT* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "SetWindowLongW", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int SetWindowLongW(HWND__* p0, int p1, int p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "GetWindowLongW", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int GetWindowLongW(HWND__* p0, int p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "SetParent", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HWND__* SetParent(HWND__* p0, HWND__* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("USER32.dll", EntryPoint = "GetWindowRect", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern unsafe int GetWindowRect(HWND__* p0, tagRECT* p1);
 
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // MSVCR100.dll "??2@YAPAXI@Z" (operator new): no CRT under Mono, allocates with AllocHGlobal
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void* @new(uint p0);
+    internal static unsafe void* @new(uint p0) => (void*)Marshal.AllocHGlobal((int)p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "wcscpy_s", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern unsafe int wcscpy_s(char* p0, uint p1, char* p2);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "__CxxQueryExceptionSize", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxQueryExceptionSize();
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "__CxxDetectRethrow", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     internal static extern unsafe int __CxxDetectRethrow(void* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "__CxxExceptionFilter", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("OLEAUT32.dll", EntryPoint = "SysFreeString", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SysFreeString(char* p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "wcsncpy_s", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern unsafe int wcsncpy_s(char* p0, uint p1, char* p2, uint p3);
@@ -168,7 +168,7 @@ internal partial class Module1
     internal static extern unsafe void* _getFiberPtrId();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "_amsg_exit", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _amsg_exit(int p0);
 
@@ -176,17 +176,17 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __security_init_cookie();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport("KERNEL32.dll", EntryPoint = "Sleep", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern void Sleep(uint p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "_cexit", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern void _cexit();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [DllImport("MSVCR100.dll", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
@@ -968,7 +968,7 @@ internal partial class Module1
             do
             {
                 array[num] = new string(*paths);
-                paths = (char**)((byte*)paths + 4);
+                paths = (char**)((byte*)paths + sizeof(char*));
                 num++;
             }
             while (num < count);
@@ -1304,12 +1304,12 @@ internal partial class Module1
             IntPtr iconHandle = addInComponent.GetIconHandle(new string(id), large != 0);
             if (iconHandle != IntPtr.Zero)
             {
-                *(int*)hIcon = iconHandle.ToInt32();
+                *(IntPtr*)hIcon = iconHandle;
                 result = 0;
             }
             else
             {
-                *(int*)hIcon = 0;
+                *(IntPtr*)hIcon = IntPtr.Zero;
                 result = 1;
             }
         }
@@ -1400,7 +1400,7 @@ internal partial class Module1
                     }
                 }
                 Module1.ExportWriterRoot_Set((n*)((byte*)ptr2 + 4), exportWriter);
-                *(int*)expwriter = (int)ptr2;
+                *(IntPtr*)expwriter = (IntPtr)ptr2;
                 result = 0;
             }
         }
@@ -1518,7 +1518,7 @@ internal partial class Module1
             for (int i = 0; i < numrsc; i++)
             {
                 CPAIResource cpaiResource = new CPAIResource();
-                IntPtr intPtr = new IntPtr(*(int*)((byte*)rscs + i * 4));
+                IntPtr intPtr = new IntPtr(*(void**)((byte*)rscs + i * sizeof(void*)));
                 cpaiResource.Attach(intPtr);
                 array[i] = cpaiResource;
             }
@@ -1545,7 +1545,7 @@ internal partial class Module1
             for (int i = 0; i < numopts; i++)
             {
                 CPAIFileOptions cpaifileOptions = new CPAIFileOptions();
-                IntPtr intPtr = new IntPtr(*(int*)((byte*)opts + i * 4));
+                IntPtr intPtr = new IntPtr(*(void**)((byte*)opts + i * sizeof(void*)));
                 cpaifileOptions.Attach(intPtr);
                 array[i] = cpaifileOptions;
             }
@@ -1667,7 +1667,7 @@ internal partial class Module1
                     }
                 }
                 Module1.CustomEditorRoot_Set((j*)((byte*)ptr2 + 4), ipainetCustomEditor);
-                *(int*)pfn = (int)ptr2;
+                *(IntPtr*)pfn = (IntPtr)ptr2;
                 result = 0;
             }
         }
@@ -2028,7 +2028,7 @@ internal partial class Module1
                     }
                 }
                 Module1.ExtProjectRoot_Set((q*)((byte*)ptr2 + 4), ipainetExtProject);
-                *(int*)extproject = (int)ptr2;
+                *(IntPtr*)extproject = (IntPtr)ptr2;
                 result = 0;
             }
         }
@@ -2521,7 +2521,7 @@ internal partial class Module1
                     }
                 }
                 Module1.SpellCheckRoot_Set((ab*)((byte*)ptr2 + 4), spellChecker);
-                *(int*)spellcheck = (int)ptr2;
+                *(IntPtr*)spellcheck = (IntPtr)ptr2;
                 result = 0;
             }
         }
@@ -2572,7 +2572,7 @@ internal partial class Module1
             else
             {
                 Module1.SegmenterRoot_Set((y*)((byte*)ptr2 + 4), segmenter2);
-                *(int*)segmenter = (int)ptr2;
+                *(IntPtr*)segmenter = (IntPtr)ptr2;
                 result = 0;
             }
         }
@@ -2620,7 +2620,7 @@ internal partial class Module1
                 }
             }
             Module1.StandardResourceInfoRoot_Set((ae*)((byte*)ptr2 + 4), standardResourceInfo);
-            *(int*)data = (int)ptr2;
+            *(IntPtr*)data = (IntPtr)ptr2;
             result = 0;
         }
         catch (Exception ex)
@@ -2717,7 +2717,7 @@ internal partial class Module1
                     }
                 }
                 Module1.GlossaryTranslatorRoot_Set((v*)((byte*)ptr2 + 4), glossaryTranslator);
-                *(int*)glossarytranslator = (int)ptr2;
+                *(IntPtr*)glossarytranslator = (IntPtr)ptr2;
                 result = 0;
             }
         }

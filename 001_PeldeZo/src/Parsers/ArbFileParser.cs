@@ -680,8 +680,8 @@ namespace PeldeZo.Parsers
                     var injectedLineNumber = withMetatadata.LineNumber;
                     var escaped = target.Value<string>().Escape();
                     var length = escaped.Length;
-                    var endAt = withMetatadata.LinePosition - 2;
-                    var startAt = endAt - length;
+                    var endAt = withMetatadata.LinePosition - 1;
+                    var startAt = Math.Max(endAt - length, 0);
 
                     // We have to inject inside arbWithCommentsReplaced (computed new text)
                     // and inside origText (formatted original text)

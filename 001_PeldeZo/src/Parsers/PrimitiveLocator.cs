@@ -22,7 +22,7 @@ namespace PeldeZo.Parsers
             Key = key;
             TextValue = textValue;
             Line = line - 1;
-            Column = column - 2 - this.Length;
+            Column = column - 1 - this.Length;
             EscapingOffset = 0;
         }
 
