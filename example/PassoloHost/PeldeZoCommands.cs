@@ -185,6 +185,10 @@ namespace PassoloHost
             hr = Module1.StandardResourceInfo_GetTokenTextPosition((CInternalStandardResourceInfo*)info, (IPAIToken*)tok.GetPtr(), &line, &col, &len);
             Console.WriteLine("GetTokenTextPosition = {0}: line {1} column {2} length {3}", hr, line, col, len);
             string text = File.ReadAllText(new string(path));
+            if (temporary != 0)
+            {
+                File.Delete(new string(path));
+            }
             int start = text.Split('\n').Take(line).Sum(l => l.Length + 1) + col;
             Console.WriteLine("source view text there: [{0}]", start >= 0 && start + len <= text.Length ? text.Substring(start, len) : "(outside)");
             return hr;

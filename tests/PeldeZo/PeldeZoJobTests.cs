@@ -198,6 +198,7 @@ namespace Tests.PeldeZo
 
             Assert.Equal(1, temporary);
             Assert.Equal("My \\\"App\\\"", File.ReadAllLines(new string(path))[line].Substring(column, length));
+            File.Delete(new string(path));
 
             var defs = new CPAIPropertyDefinitions();
             var names = Marshal.AllocHGlobal(24);
