@@ -1,7 +1,6 @@
 using b;
 using System;
 using System.Runtime.InteropServices;
-using System.Threading;
 
 // The native functions and data of the C++/CLI module that the decompiler left out.
 internal partial class Module1
