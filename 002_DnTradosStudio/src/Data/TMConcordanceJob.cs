@@ -8,26 +8,18 @@ namespace DnTradosStudio.Data
 	/// <summary>
 	/// A concordance search: the units whose source holds the words of the request.
 	/// </summary>
-	public class TMConcordanceJob : ITMSearchJob
+	public class TMConcordanceJob : TMTranslationJob, ITMSearchJob
 	{
-		private ITranslationReqData _requiredData;
-
-		public TMConcordanceJob(ITranslationReqData requiredData)
+		public TMConcordanceJob(ITranslationReqData requiredData) : base(requiredData)
 		{
-			_requiredData = requiredData;
 		}
 
-		public ITMSearchReqData RequiredData
-		{
-			get  { return _requiredData;  }
-		}
-
-		public PESearchType Type
+		public new PESearchType Type
 		{
 			get { return PESearchType.Concordance; }
 		}
 
-		public void Failed(string message)
+		public new void Failed(string message)
 		{
 			Exception ex = new Exception(message);
 			AddinLogger.Singleton().LogMessage("Concordance search", ex);

@@ -32,7 +32,7 @@ namespace Sdl.DesktopLicensing
 
     public class LicenseModeDetails
     {
-        public LicenseStatus Status { get; set; }
+        public LicenseStatus Status { get; internal set; }
         public string ApplicationName { get; set; }
         public string RegistryPath { get; set; }
         public Boolean ServerLicensing { get; set; }
@@ -41,7 +41,7 @@ namespace Sdl.DesktopLicensing
 
     public class License
     {
-        public License(LicenseModeDetails details)
+        internal License(LicenseModeDetails details)
         {
             ModeDetails = details;
         }
