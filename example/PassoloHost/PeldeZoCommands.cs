@@ -77,15 +77,15 @@ namespace PassoloHost
             }
         }
 
-        private static int Lang(string[] args, int index, int lang)
+        private static int IntArg(string[] args, int index, int value)
         {
-            return args.Length > index && !args[index].StartsWith("--") ? int.Parse(args[index]) : lang;
+            return args.Length > index && !args[index].StartsWith("--") ? int.Parse(args[index]) : value;
         }
 
         [Command("pz-parse file [sourceLang]")]
         private static int PeldeZoParse(string[] args)
         {
-            CPAICustomFile file = PeldeZoFile(args[0], Lang(args, 1, 1033), 1031);
+            CPAICustomFile file = PeldeZoFile(args[0], IntArg(args, 1, 1033), 1031);
             int hr = PeldeZoParse(file, enmParsingTypes.ptTOKENIZE);
             PeldeZoPrint(file);
             return hr;
@@ -94,7 +94,7 @@ namespace PassoloHost
         [Command("pz-generate file translations [targetLang [sourceLang]] [--no-metadata] [--discard-comments]")]
         private static int PeldeZoGenerate(string[] args)
         {
-            CPAICustomFile file = PeldeZoFile(args[0], Lang(args, 3, 1033), Lang(args, 2, 1031));
+            CPAICustomFile file = PeldeZoFile(args[0], IntArg(args, 3, 1033), IntArg(args, 2, 1031));
             foreach (string line in File.ReadAllLines(args[1]).Where(l => l.Contains("=")))
             {
                 // key or source text=translation, \n for a line break

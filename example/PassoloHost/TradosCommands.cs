@@ -76,10 +76,5 @@ namespace PassoloHost
             Module1.PAIFN_Exit();
             return hr;
         }
-
-        private static int IntArg(string[] args, int index, int value)
-        {
-            return args.Length > index ? int.Parse(args[index]) : value;
-        }
     }
 }

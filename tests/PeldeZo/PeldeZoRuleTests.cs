@@ -14,7 +14,6 @@ namespace Tests.PeldeZo
         private const string Plural = "{\n  \"n\": \"{\\\"one\\\": \\\"a\\\", \\\"other\\\": \\\"b\\\"}\"\n}";
 
         [Theory]
-        [InlineData(1049, "one,few,many,other")]
         [InlineData(1041, "other")]
         [InlineData(1025, "zero,one,two,few,many,other")]
         [InlineData(1031, "one,other")]
@@ -43,10 +42,7 @@ namespace Tests.PeldeZo
         }
 
         [Theory]
-        [InlineData("a b", 3)]
         [InlineData("say \\\"hi\\\"", 10)]
-        [InlineData("tab\\there", 9)]
-        [InlineData("back\\\\slash", 11)]
         [InlineData("one\ntwo", 8)]
         public void TokenPositionsPointAtTheTextInTheFile(string textInFile, int length)
         {

@@ -80,13 +80,10 @@ namespace PeldeZo.Parsers
 
         internal override void ParseFile()
         {
-            if (Action == enmParsingTypes.RunFileCheck)
-            {
-                CustomFile.HandleResource(Constants.ResjsonDocument, Constants.Doc);
-                return;
-            }
-
             var resource = CustomFile.HandleResource(Constants.ResjsonDocument, Constants.Doc);
+            if (Action == enmParsingTypes.RunFileCheck)
+                return;
+
             resource.SetProperty(enmResourceProperties.TypeIcon, "JSON Parser:JsonIcon");
 
             if (!IsFileStructureOk)

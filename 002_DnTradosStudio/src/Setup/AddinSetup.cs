@@ -164,9 +164,9 @@ namespace DnTradosStudio.Setup
 		{
 			Type = AddinSetup.GetEnum(tm, "type", PETranslationMemoryType.File);
 			Path = (string)tm.Attribute("path");
-			Id = (string)tm.Attribute("id") ?? Path;
-			Name = (string)tm.Attribute("name") ?? Path;
 			Server = (string)tm.Attribute("server") ?? string.Empty;
+			Id = (string)tm.Attribute("id") ?? (Type == PETranslationMemoryType.File ? Path : Server + "/" + Path);
+			Name = (string)tm.Attribute("name") ?? Path;
 			Penalty = (int?)tm.Attribute("penalty") ?? 0;
 			UseForPreTranslation = AddinSetup.GetFlag(tm, "pretranslate", true);
 			UseForFuzzy = AddinSetup.GetFlag(tm, "fuzzy", true);
