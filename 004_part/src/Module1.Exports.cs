@@ -126,6 +126,7 @@ internal partial class Module1
             CPAIResource resource2 = new CPAIResource();
             IntPtr intPtr2 = (IntPtr)((void*)resource);
             resource2.Attach(intPtr2);
+            Pass.Internal.GlobalGUIInfo.customEditor_Form?.Dispose();
             Form form = new Form();
             Point client = form.PointToScreen(Point.Empty);
             Pass.Internal.GlobalGUIInfo.customEditor_Form = form;

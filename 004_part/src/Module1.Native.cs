@@ -149,34 +149,12 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void _exit_callback()
+    // The C++ runtime's exit lists: nothing registers into them here (serves no job).
+    internal static void _exit_callback()
     {
-        Module1.RunExitList(ref Module1.gt, ref Module1.gu);
     }
 
-    internal unsafe static void _app_exit_callback()
+    internal static void _app_exit_callback()
     {
-        Module1.RunExitList(ref Module1.__onexitbegin_app_domain, ref Module1.__onexitend_app_domain);
-    }
-
-    // Calls the functions registered by _atexit_helper, last first, and frees the list.
-    private unsafe static void RunExitList(ref delegate*<void>* begin, ref delegate*<void>* end)
-    {
-        if (begin == null)
-        {
-            return;
-        }
-        delegate*<void>* first = (delegate*<void>*)Module1.DecodePointer(begin);
-        delegate*<void>* last = (delegate*<void>*)Module1.DecodePointer(end);
-        while (--last >= first)
-        {
-            if (*last != null)
-            {
-                (*last)();
-            }
-        }
-        Marshal.FreeHGlobal((IntPtr)first);
-        begin = null;
-        end = null;
     }
 }

@@ -379,10 +379,7 @@ namespace b
     {
         public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException) : base(message, innerException)
         {
-            NestedException = nestedException;
         }
-
-        public Exception NestedException { get; }
     }
 
     // Calls the module's uninitializers when the domain unloads or the process ends.

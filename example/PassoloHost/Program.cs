@@ -90,7 +90,7 @@ namespace PassoloHost
                 AppTools.Languages.AddRange(new[] { 1033, 1031, 1036 });
             }
             AddIns.Clear();
-            Module1.AddInIndex = -1;
+            Module1.PAIFN_SwitchAddIn(uint.MaxValue);
             int hr = Module1.PAIFN_Initialize(null, (IPAIApplicationTools*)AppTools.GetPtr(), null);
             IntPtr info = Marshal.AllocHGlobal(604);
             for (int i = 0; Module1.PAIFN_EnumAddIns(i, (PAISTRUCT_ADDININFO*)info) == 0; i++)

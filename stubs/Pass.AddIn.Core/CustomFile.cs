@@ -72,7 +72,6 @@ namespace Pass.AddIn.Core
     {
         public string Type { get => Get<string>(); set => Set(value); }
         public string Name { get => Get<string>(); set => Set(value); }
-        public RESTypes ResType { get => Get<RESTypes>(); set => Set(value); }
         public CPAIStringList StringList { get => Obj<CPAIStringList>(); set => Set(value); }
         public Dictionary<enmResourceProperties, object> Properties => Obj<Dictionary<enmResourceProperties, object>>();
         public Dictionary<string, object> CustomProperties => Obj<Dictionary<string, object>>();
@@ -129,7 +128,6 @@ namespace Pass.AddIn.Core
         public CPAIResource Resource { get => Get<CPAIResource>(); set => Set(value); }
         public Dictionary<enmTokenProperties, object> Properties => Obj<Dictionary<enmTokenProperties, object>>();
         public Dictionary<string, object> CustomProperties => Obj<Dictionary<string, object>>();
-        public Dictionary<string, PropertyFlags> Definitions => Obj<Dictionary<string, PropertyFlags>>();
 
         /// <summary>
         /// The token's translation where the host gives it directly; else it comes from the string list.
@@ -148,7 +146,6 @@ namespace Pass.AddIn.Core
 
         public void DefineProperty(string name, object value, PropertyFlags flags)
         {
-            Definitions[name] = flags;
             CustomProperties[name] = value;
         }
 
@@ -244,7 +241,7 @@ namespace Pass.AddIn.Core
             CPAIResource resource = Resources.Find(r => r.Type == type && r.Name == name);
             if (resource == null)
             {
-                resource = new CPAIResource { Type = type, Name = name, ResType = resType, StringList = StringList };
+                resource = new CPAIResource { Type = type, Name = name, StringList = StringList };
                 Resources.Add(resource);
             }
             return resource;

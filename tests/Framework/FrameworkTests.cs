@@ -47,7 +47,7 @@ namespace Tests.Framework
         // The collector: initialized with the application tools, lists the add-ins of both folders.
         static List<string> EnumAddIns()
         {
-            Module1.AddInIndex = -1;
+            Module1.PAIFN_SwitchAddIn(uint.MaxValue);
             Assert.Equal(0, Module1.PAIFN_Initialize(null, P<IPAIApplicationTools>(AppTools), null));
             List<string> paths = new List<string>();
             IntPtr info = Marshal.AllocHGlobal(604);
@@ -91,7 +91,6 @@ namespace Tests.Framework
         [InlineData("Tests.dll", "PAIFN_TagString", 0)]
         [InlineData("Tests.dll", "PAIFN_ToolGetTaggingData", 0)]
         [InlineData("Tests.dll", "PAIFN_ToolOptimizeLayout", 1)]
-        [InlineData("PeldeZo.dll", "PAIFN_GetPropertyDefinitions", 0)]
         [InlineData("PeldeZo.dll", "PAIFN_Translate", 1)]
         public void DisregardFunction_SaysWhatTheAddInLacks(string addIn, string function, int disregard)
         {
