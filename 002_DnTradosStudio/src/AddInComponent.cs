@@ -19,9 +19,6 @@ namespace DnTradosStudio
 
 		internal static TradosStudioLanguagePairs LanguagePairs { get; private set; }
 
-		/// <summary>Set by the host's abort: stops the pre-translation in flight, or the next one where none is.</summary>
-		internal static volatile bool Aborted;
-
 		public override int Initialize(CPAIInit init, CPAIApplicationTools apptools, CPAIAddIn addin)
 		{
 			init.Name = "Trados Studio";
@@ -43,12 +40,6 @@ namespace DnTradosStudio
 				LanguagePairs.FreeLanguagePairList();
 				LanguagePairs = null;
 			}
-			return 0;
-		}
-
-		public override int AbortFunction(int cookie)
-		{
-			Aborted = true;
 			return 0;
 		}
 	}

@@ -45,7 +45,6 @@ namespace DnTradosStudio
 				{
 					case PESearchType.PreTranslate:
 						RunJob(new TMAutoTranslationJob(reqData, trans));
-						AddInComponent.Aborted = false;
 						break;
 					case PESearchType.Concordance:
 						RunJob(new TMConcordanceJob(reqData));

@@ -1812,7 +1812,8 @@ internal partial class Module1
         int result;
         try
         {
-            cpaitagging = null;
+            cpaitagging = new CPAITagging();
+            cpaitagging.Attach((IntPtr)(void*)data);
             int num = (int)addInComponent.GetTaggingData(tagFormat, ref cpaitagging);
             if (cpaitagging == null)
             {

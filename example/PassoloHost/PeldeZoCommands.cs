@@ -24,7 +24,7 @@ namespace PassoloHost
         /// </summary>
         private static CPAICustomFile PeldeZoFile(string path, int source, int target)
         {
-            AppTools.Languages.AddRange(new[] { 1033, 1031, 1036, 1049, 1041, 1025 }.Except(AppTools.Languages).ToList());
+            AppTools.Languages.AddRange(new[] { 1033, 1031, 1036, 1049, 1041, 1025, source, target }.Distinct().Except(AppTools.Languages).ToList());
             AppTools.ActiveProject = PeldeZoProject;
             if (Switch("PeldeZo") == null)
             {
@@ -143,7 +143,7 @@ namespace PassoloHost
         private static int PeldeZoOptions(string[] args)
         {
             CPAIFileOptions options = PeldeZoFile(args[0], 1033, 1031).FileOptions;
-            int handle = (int)options.GetPtr();
+            IntPtr handle = options.GetPtr();
             int hr = Module1.PAIFN_EditCustomFileOptions((IPAIFileOptions**)&handle, 1, 1);
             Console.WriteLine("EditCustomFileOptions = {0}; file options:{1}", hr, PeldeZoProps(options.Properties));
             return hr;

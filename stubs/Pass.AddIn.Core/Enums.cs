@@ -16,9 +16,7 @@ namespace Pass.AddIn.Core
     public enum ATLogType
     {
         atInfo = 0,
-        LOG_INFO = atInfo,
         atWarning = 1,
-        LOG_WARNING = atWarning,
         atError = 2,
         LOG_ERROR = atError
     }

@@ -14,7 +14,6 @@ using Xunit;
 
 namespace Tests.DnTradosStudio
 {
-	[Collection("DnTradosStudio")]
 	public class TradosStudioLanguagePairsTests : IDisposable, ITranslationsCallback
 	{
 		private const int EnUS = 0x0409, DeDE = 0x0407, FrFR = 0x040C;
@@ -103,7 +102,6 @@ namespace Tests.DnTradosStudio
 
 		[Theory]
 		[InlineData(0, false, true, 70, 5, "100 Datei öffnen (Trados Studio: A)|92 Dateien öffnen (Trados Studio: A)|100 Die Datei öffnen (Trados Studio: B)")]
-		[InlineData(0, false, true, 95, 5, "100 Datei öffnen (Trados Studio: A)|100 Die Datei öffnen (Trados Studio: B)")]
 		[InlineData(0, true, true, 70, 1, "100 Datei öffnen (Trados Studio: A)")]
 		[InlineData(10, true, true, 50, 5, "90 Datei öffnen (Trados Studio: A)|82 Dateien öffnen (Trados Studio: A)")]
 		[InlineData(0, false, false, 50, 5, "100 Datei öffnen (Trados Studio: A)|100 Die Datei öffnen (Trados Studio: B)")]

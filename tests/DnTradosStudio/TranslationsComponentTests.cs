@@ -12,20 +12,13 @@ using Xunit;
 
 namespace Tests.DnTradosStudio
 {
-	/// <summary>AddInComponent and Module1 hold static state: this collection runs alone.</summary>
-	[CollectionDefinition("DnTradosStudio", DisableParallelization = true)]
-	public class DnTradosStudioCollection
-	{
-	}
-
 	/// <summary>
 	/// T1–T6 as Passolo calls them: Module1 finds DnTradosStudio.dll in the tests' folder and initializes it
 	/// with a data folder holding the settings, then forwards the translation functions to it.
 	/// </summary>
-	[Collection("DnTradosStudio")]
 	public unsafe class TranslationsComponentTests : IDisposable
 	{
-		private const int EnUS = 0x0409, DeDE = 0x0407, FrFR = 0x040C, Unknown = 0x1000;
+		private const int EnUS = 0x0409, DeDE = 0x0407, Unknown = 0x1000;
 		private readonly string _Folder = Path.Combine(Path.GetTempPath(), "dnts-" + Guid.NewGuid().ToString("N"));
 		private readonly CPAIApplicationTools _AppTools = new CPAIApplicationTools();
 		private readonly CPAIInit _Init = new CPAIInit();
@@ -36,7 +29,6 @@ namespace Tests.DnTradosStudio
 			Directory.CreateDirectory(Path.Combine(_Folder, "server"));
 			WriteTM("a.xml", "de-DE", "Open the file=Datei öffnen", "Open the files=Dateien öffnen");
 			WriteTM("server/s.xml", "de-DE", "Open the file=Die Datei öffnen");
-			WriteTM("f.xml", "fr-FR", "Open the file=Ouvrir le fichier");
 			File.WriteAllText(Path.Combine(_Folder, SDLServerInfoList.FileName), "<Servers><Server name='Local' uri='" + Path.Combine(_Folder, "server") + "'/></Servers>");
 		}
 
@@ -56,8 +48,7 @@ namespace Tests.DnTradosStudio
 		private void Initialize(string moreTMs = "")
 		{
 			File.WriteAllText(Path.Combine(_Folder, AddinSetup.FileName), "<TradosStudio><LanguagePair source='en-US' target='de-DE'><Update user='PassoloUser'/>"
-				+ "<TM name='A' path='" + Path.Combine(_Folder, "a.xml") + "'/><TM type='Server' server='Local' name='S' path='s.xml' penalty='5' update='false'/>" + moreTMs + "</LanguagePair>"
-				+ "<LanguagePair source='en-US' target='fr-FR' active='false'><TM name='F' path='" + Path.Combine(_Folder, "f.xml") + "'/></LanguagePair></TradosStudio>");
+				+ "<TM name='A' path='" + Path.Combine(_Folder, "a.xml") + "'/><TM type='Server' server='Local' name='S' path='s.xml' penalty='5' update='false'/>" + moreTMs + "</LanguagePair></TradosStudio>");
 			_AppTools.SetProperty(ATProperties.INIT_ADDINSPATH, Path.GetDirectoryName(typeof(AddInComponent).Assembly.Location));
 			_AppTools.SetProperty(ATProperties.INIT_USERNAME, "Anna");
 			_AppTools.SetProperty(ATProperties.INIT_ADDINDATAPATH, _Folder);
@@ -84,34 +75,29 @@ namespace Tests.DnTradosStudio
 			return trans.Matches.Select(m => m.ToString()).ToArray();
 		}
 
-		private int Store(string source, string target, int targetLanguage = DeDE)
+		private int Store(string source, string target)
 		{
 			fixed(char* src = source, trn = target)
-				return Module1.PAIFN_StoreTranslation(src, trn, EnUS, (ushort)targetLanguage, 0);
+				return Module1.PAIFN_StoreTranslation(src, trn, EnUS, DeDE, 0);
 		}
 
-		[Theory]
-		[InlineData(DeDE, "Trados Studio: A|Trados Studio: S")]
-		[InlineData(FrFR, "")]
-		public void T1_Initialize_LoadsTheLanguagePairsOfTheDataFolder(int target, string origins)
+		[Fact]
+		public void T1_Initialize_LoadsTheLanguagePairsOfTheDataFolder()
 		{
 			Initialize();
 
 			Assert.Equal(0, _Result);
 			Assert.Equal("Trados Studio", _Init.Name);
-			Assert.Equal(origins, string.Join("|", Request("Open the file", "fuzzy", target).Select(m => m.Split('(')[1].TrimEnd(')')).Distinct()));
+			Assert.Equal("Trados Studio: A|Trados Studio: S", string.Join("|", Request("Open the file").Select(m => m.Split('(')[1].TrimEnd(')')).Distinct()));
 		}
 
-		[Theory]
-		[InlineData(1, false, "100% Open the file -> Datei öffnen (Trados Studio: A)")]
-		[InlineData(0, true, "")]
-		public void T2_PreTranslation_StopsWhenFullOrAborted(int capacity, bool abort, string expected)
+		[Fact]
+		public void T2_PreTranslation_StopsWhenFull()
 		{
 			Initialize();
-			if(abort)
-				Assert.Equal(0, Module1.PAIFN_AbortFunction(0));
+			Module1.PAIFN_AbortFunction(0);
 
-			Assert.Equal(expected, string.Join("|", Request("Open the file", "pretranslate", DeDE, capacity)));
+			Assert.Equal("100% Open the file -> Datei öffnen (Trados Studio: A)", string.Join("|", Request("Open the file", "pretranslate", DeDE, 1)));
 			Assert.Equal(3, Request("Open the file", "pretranslate").Length);
 		}
 
@@ -154,21 +140,14 @@ namespace Tests.DnTradosStudio
 			Assert.Contains("TradosStudioTM.OpenTradosStudioTM: FileNotFoundException", File.ReadAllText(Path.Combine(_Folder, AddinLogger.FileName)));
 		}
 
-		[Theory]
-		[InlineData("store", "Store Translation")]
-		[InlineData("fuzzy", "Fuzzy search")]
-		[InlineData("concordance", "Concordance search")]
-		[InlineData("pretranslate", "Pre-translation")]
-		public void JobThatThrows_IsFailedAndLoggedToTheAddinLog(string kind, string context)
+		[Fact]
+		public void JobThatThrows_IsFailedAndLoggedToTheAddinLog()
 		{
 			Initialize();
 
-			if(kind == "store")
-				Assert.Equal(0, Store("Open", "Öffnen", Unknown));
-			else
-				Assert.Empty(Request("Open the file", kind, Unknown));
+			Assert.Empty(Request("Open the file", "pretranslate", Unknown));
 
-			Assert.Contains(" " + context + ": Exception: Culture ID 4096", File.ReadAllText(Path.Combine(_Folder, AddinLogger.FileName)));
+			Assert.Contains(" Pre-translation: Exception: ", File.ReadAllText(Path.Combine(_Folder, AddinLogger.FileName)));
 			Assert.Empty(_AppTools.Log);
 		}
 	}

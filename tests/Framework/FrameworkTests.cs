@@ -15,7 +15,6 @@ namespace Tests.Framework
     // (GCHandle), the structs Module1 reads and writes are real memory. The add-ins come from the test
     // assembly's folder (PeldeZo, only switched to: its own tests initialize it, and the tests' own add-in in
     // Tests.dll) and a user folder (a copy of Tests.dll).
-    [Collection("Module1")]
     public unsafe class FrameworkTests
     {
         static readonly CPAIApplicationTools AppTools = new CPAIApplicationTools();
@@ -250,7 +249,9 @@ namespace Tests.Framework
             CPAIToolInfo info = new CPAIToolInfo();
             Assert.Equal(0, Module1.PAIFN_GetToolInfo(2, P<PAISTRUCT_TOOLINFO>(info)));
             Assert.Equal("Tool 2", info["Name"]);
-            Assert.Equal(5, Module1.PAIFN_ToolGetTaggingData(5, P<PAISTRUCT_TAGGING>(new CPAITagging())));
+            CPAITagging tagging = new CPAITagging();
+            Assert.Equal(5, Module1.PAIFN_ToolGetTaggingData(5, P<PAISTRUCT_TAGGING>(tagging)));
+            Assert.Equal(5, tagging["Format"]);
             Assert.Equal(0, Module1.PAIFN_ToolGetExportTargetData(S("txt"), P<PAISTRUCT_EXPORTTARGET_DATA>(new CPAIExportTargetData())));
             IntPtr files = Marshal.AllocHGlobal(2 * 2572);
             for (int i = 0; i < 2; i++)

@@ -233,7 +233,7 @@ namespace Tests.Framework
 
         public override uint GetTaggingData(int tagFormat, ref CPAITagging tagging)
         {
-            tagging = new CPAITagging();
+            tagging["Format"] = tagFormat;
             return (uint)tagFormat;
         }
 

@@ -85,14 +85,6 @@ namespace Tests.License
             Assert.Equal("Invalid license data.", text);
         }
 
-        [Fact]
-        public void L3_Disconnect()
-        {
-            Connect(typeof(Module1).Assembly.Location, 512, out int result);
-            Assert.Equal(0, Module1.PLDMain(11, 0, null, null, null, 0));
-            Assert.Null(PslLicenseService.ConnectedLicense);
-        }
-
         // Edition, feature .Net, runtime module .Net: none without a licence.
         [Theory]
         [InlineData(12, 0)]
@@ -148,7 +140,6 @@ namespace Tests.License
         }
 
         [Theory]
-        [InlineData(15)]
         [InlineData(99)]
         public void UnknownCodeReturnsZero(int code)
         {

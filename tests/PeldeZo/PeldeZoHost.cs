@@ -9,14 +9,6 @@ using Pass.AddIn.Core;
 namespace Tests.PeldeZo
 {
     /// <summary>
-    /// The tests that drive Module1's static state (the switched add-in) and its dialogs run alone, one at a time.
-    /// </summary>
-    [CollectionDefinition("Module1", DisableParallelization = true)]
-    public class Module1Collection
-    {
-    }
-
-    /// <summary>
     /// Does Passolo's part for the PeldeZo add-in: finds it through the framework and calls its PAIFN_* functions.
     /// </summary>
     internal static unsafe class PeldeZoHost

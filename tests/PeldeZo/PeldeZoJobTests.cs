@@ -14,7 +14,6 @@ namespace Tests.PeldeZo
     /// <summary>
     /// Jobs P1-P11: the PeldeZo add-in as Passolo reaches it through the framework's PAIFN_* functions.
     /// </summary>
-    [Collection("Module1")]
     public unsafe class PeldeZoJobTests
     {
         internal const string Json = @"{
@@ -169,7 +168,7 @@ namespace Tests.PeldeZo
         public void P9_SourceFileOptionsDialogWritesTheOptionToTheFileOptions()
         {
             var options = PeldeZoHost.NewFile(".arb", Arb).FileOptions;
-            var handle = (int)options.GetPtr();
+            var handle = options.GetPtr();
             PeldeZoHost.Switch();
             PeldeZoHost.AnswerDialog(true);
 

@@ -7,7 +7,7 @@ namespace DnTradosStudio.Data
 {
 
 	/// <summary>
-	/// A pre-translation: the candidates go to the host's request until it is full or the function was aborted.
+	/// A pre-translation: the candidates go to the host's request until it is full.
 	/// </summary>
 	public class TMAutoTranslationJob : ITMSearchJob, IAutoTranslationCallback
 	{
@@ -38,15 +38,12 @@ namespace DnTradosStudio.Data
 
 		public uint SendTranslation(string source, string target, int matchRate, string origin)
 		{
-			if(AddInComponent.Aborted)
-				return 1;
-
 			return (uint)_translations.AddTranslation(target, source, matchRate, origin);
 		}
 
 		public bool Continue()
 		{
-			return !_translations.IsFull && !AddInComponent.Aborted;
+			return !_translations.IsFull;
 		}
 	}
 }

@@ -37,7 +37,6 @@ namespace Sdl.DesktopLicensing.Core
             details.ServerLicensing = serverLicensing && Configuration.NetworkLicenseInfo != null;
             LicenseInfo info = Configuration.NodeLockedLicenseInfo ?? Configuration.NetworkLicenseInfo;
             details.Product = info == null ? null : info.ProductInfo;
-            details.Status = LicenseStatus.NotActivated;
             return new License(details);
         }
     }

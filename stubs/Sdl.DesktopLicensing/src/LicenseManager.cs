@@ -15,14 +15,6 @@ namespace Sdl.DesktopLicensing
 
     public enum LicensingHelpIDs
     {
-        StatusPage = 1,
-        OnlineActivation = 2,
-        OfflineActivation = 3,
-        Deactivation = 4,
-        OfflineDeactivation = 5,
-        ActivationCode = 6,
-        ServerLicense = 7,
-        Purchase = 8
     }
 
     public interface ILicensingHelpProvider
@@ -32,7 +24,12 @@ namespace Sdl.DesktopLicensing
 
     public class LicenseModeDetails
     {
-        public LicenseStatus Status { get; internal set; }
+        // No activation is ever stored here, so a licence's details always read as not activated.
+        public LicenseStatus Status
+        {
+            get { return LicenseStatus.NotActivated; }
+        }
+
         public string ApplicationName { get; set; }
         public string RegistryPath { get; set; }
         public Boolean ServerLicensing { get; set; }
@@ -54,7 +51,10 @@ namespace Sdl.DesktopLicensing
         }
 
         // The end of the licence's term; a licence that is not activated has none.
-        public DateTime? ExpirationDate { get; private set; }
+        public DateTime? ExpirationDate
+        {
+            get { return null; }
+        }
 
         // A licence that is not valid has no module active, and this stand-in gives no valid one.
         public Boolean IsModuleActive(Int32 module)
