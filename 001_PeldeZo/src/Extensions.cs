@@ -168,9 +168,11 @@ namespace PeldeZo
             var languageId = langId.ToString();
 
             string languageIso = null;
-            var doc =
-                XDocument.Load(
-                    GetEmbeddedResourceStream("PeldeZo.XML.languages.xml"));
+            XDocument doc;
+            using (var stream = GetEmbeddedResourceStream("PeldeZo.XML.languages.xml"))
+            {
+                doc = XDocument.Load(stream);
+            }
 
             var languagesNode = doc.Element("Languages");
 
@@ -189,9 +191,11 @@ namespace PeldeZo
 
             if (languageIso != null)
             {
-                var doc2 =
-                    XDocument.Load(
-                        GetEmbeddedResourceStream("PeldeZo.XML.plurals.xml"));
+                XDocument doc2;
+                using (var stream = GetEmbeddedResourceStream("PeldeZo.XML.plurals.xml"))
+                {
+                    doc2 = XDocument.Load(stream);
+                }
 
                 var languagesNode2 = doc2.Element("Languages");
 

@@ -125,6 +125,10 @@ namespace Tests.PeldeZo
   ""count"": ""{'one': '1 штука','few': '{n} штуки','many': '{n} штук','other': '{n} штуки'}""
 }
 ", target);
+
+            var registered = PeldeZoHost.NewFile(".arb", "// generated\nRegister(\n{\n  \"title\": \"Hello\"\n}\n);\n", 1033, 1031);
+            registered.Translations["title"] = "Hallo";
+            Assert.Equal("// generated\nRegister(\n{\n  \"title\": \"Hallo\"\n}\n);\n", PeldeZoHost.Generate(registered));
         }
 
         [Theory]

@@ -41,9 +41,10 @@ namespace PeldeZo.Components
 
             if (sourceFile != null)
             {
+                string tmpName = null;
                 try
                 {
-                    var tmpName = Path.GetTempFileName();
+                    tmpName = Path.GetTempFileName();
                     File.Copy(sourceFile, tmpName, true);
                     filepath = tmpName;
                     bTemporary = true;
@@ -51,6 +52,10 @@ namespace PeldeZo.Components
                 }
                 catch (Exception ex)
                 {
+                    if (tmpName != null)
+                    {
+                        File.Delete(tmpName);
+                    }
                     Tools.WriteWarningLog(ex.Message);
                 }
             }

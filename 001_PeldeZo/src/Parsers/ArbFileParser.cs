@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 using Pass.AddIn.Core;
 
@@ -54,15 +55,11 @@ namespace PeldeZo.Parsers
                     indexEnd < 0 ||
                     indexStart >= indexEnd)
                 {
-                    if (string.IsNullOrWhiteSpace(prefix) ||
-                        string.IsNullOrWhiteSpace(suffix))
-                    {
-                        HasPrefixAndSuffix = false;
-                        JsonObj = arbContent;
-                        Prefix = null;
-                        Suffix = null;
-                        return;
-                    }
+                    HasPrefixAndSuffix = false;
+                    JsonObj = arbContent;
+                    Prefix = null;
+                    Suffix = null;
+                    return;
                 }
 
                 HasPrefixAndSuffix = true;
@@ -650,8 +647,9 @@ namespace PeldeZo.Parsers
                 var prefix = _arbRegisterCall.Prefix;
                 var suffix = _arbRegisterCall.Suffix;
 
-                AddWhiteSpaceText(prefix, ref arbWithCommentsReplaced, false);
-                AddWhiteSpaceText(suffix, ref arbWithCommentsReplaced);
+                // Blanks keep the lines and columns of the original text.
+                AddWhiteSpaceText(Regex.Replace(prefix, @"\S", " "), ref arbWithCommentsReplaced, false);
+                AddWhiteSpaceText(Regex.Replace(suffix, @"\S", " "), ref arbWithCommentsReplaced);
             }
 
             // Inject translated strings in the same spots as they were in
