@@ -1611,7 +1611,7 @@ internal partial class Module1
             {
                 *result = Module1.AllocBSTR(text);
             }
-            result2 = 0;
+            result2 = (int)num;
         }
         catch (Exception ex2)
         {
@@ -2568,6 +2568,8 @@ internal partial class Module1
             IPAINetSegmenter segmenter2 = component.GetSegmenter((int)langid);
             if (segmenter == null || segmenter2 == null)
             {
+                Module1.SegmenterRoot_Release((y*)((byte*)ptr2 + 4));
+                Module1.delete(ptr2);
                 result = 1;
             }
             else
@@ -2598,6 +2600,10 @@ internal partial class Module1
             IntPtr intPtr = (IntPtr)((void*)resource);
             resource2.Attach(intPtr);
             IPAINetStandardResourceInfo standardResourceInfo = component.GetStandardResourceInfo(resource2, (int)idDisplay);
+            if (standardResourceInfo == null)
+            {
+                return 1;
+            }
             CInternalStandardResourceInfo* ptr = (CInternalStandardResourceInfo*)Module1.@new(8u);
             bool flag = false;
             CInternalStandardResourceInfo* ptr2;
@@ -3436,7 +3442,7 @@ internal partial class Module1
                     }
                     catch (OutOfMemoryException)
                     {
-                        IntPtr intPtr6 = new IntPtr((int)(*__pexit_list_size * 4u + 8u));
+                        IntPtr intPtr6 = new IntPtr((int)(*__pexit_list_size * 4u + 16u));
                         IntPtr intPtr7 = new IntPtr((void*)ptr);
                         IntPtr intPtr8 = Marshal.ReAllocHGlobal(intPtr7, intPtr6);
                         ptr2 = (delegate*<void>*)((byte*)intPtr8.ToPointer() - (byte*)ptr + (long)(byte*)ptr2);

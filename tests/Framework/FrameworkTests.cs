@@ -346,7 +346,9 @@ namespace Tests.Framework
             Use("Tests.dll");
             CPAIResource resource = new CPAIResource();
             resource.GetStringList().GetFileOptions().SetProperty(CustFileProperty.SrcFile, Path.Combine(Dir, "b.txt"));
-            IntPtr info;
+            IntPtr info = IntPtr.Zero;
+            Assert.Equal(1, Module1.PAIFN_GetStandardResourceInfo(P<IPAIResource>(resource), 2, (IPAIStandardResourceInfo**)&info));
+            Assert.Equal(IntPtr.Zero, info);
             Assert.Equal(0, Module1.PAIFN_GetStandardResourceInfo(P<IPAIResource>(resource), 1, (IPAIStandardResourceInfo**)&info));
             CInternalStandardResourceInfo* si = (CInternalStandardResourceInfo*)info;
             int type = -1, temporary = 1, line = 0, col = -1, len = 0;

@@ -104,7 +104,7 @@ namespace Tests.Framework
             return 0;
         }
 
-        public override IPAINetStandardResourceInfo GetStandardResourceInfo(CPAIResource resource, int displayId) => new Info { Resource = resource };
+        public override IPAINetStandardResourceInfo GetStandardResourceInfo(CPAIResource resource, int displayId) => displayId == 1 ? new Info { Resource = resource } : null;
 
         private class Info : IPAINetStandardResourceInfo
         {
