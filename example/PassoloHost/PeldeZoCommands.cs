@@ -86,6 +86,10 @@ namespace PassoloHost
         private static int PeldeZoParse(string[] args)
         {
             CPAICustomFile file = PeldeZoFile(args[0], IntArg(args, 1, 1033), 1031);
+            if (file == null)
+            {
+                return 2;
+            }
             int hr = PeldeZoParse(file, enmParsingTypes.ptTOKENIZE);
             PeldeZoPrint(file);
             return hr;
@@ -95,6 +99,10 @@ namespace PassoloHost
         private static int PeldeZoGenerate(string[] args)
         {
             CPAICustomFile file = PeldeZoFile(args[0], IntArg(args, 3, 1033), IntArg(args, 2, 1031));
+            if (file == null)
+            {
+                return 2;
+            }
             foreach (string line in File.ReadAllLines(args[1]).Where(l => l.Contains("=")))
             {
                 // key or source text=translation, \n for a line break
@@ -117,6 +125,10 @@ namespace PassoloHost
         private static int PeldeZoCheck(string[] args)
         {
             CPAICustomFile file = PeldeZoFile(args[0], 1033, 1031);
+            if (file == null)
+            {
+                return 2;
+            }
             PeldeZoParse(file, enmParsingTypes.RunFileCheck);
             PeldeZoPrint(file);
             int hr = PeldeZoParse(PeldeZoFile(args[0], 1033, 1031), enmParsingTypes.ptTOKENIZE);
@@ -142,7 +154,11 @@ namespace PassoloHost
         [Command("pz-options file")]
         private static int PeldeZoOptions(string[] args)
         {
-            CPAIFileOptions options = PeldeZoFile(args[0], 1033, 1031).FileOptions;
+            CPAIFileOptions options = PeldeZoFile(args[0], 1033, 1031)?.FileOptions;
+            if (options == null)
+            {
+                return 2;
+            }
             IntPtr handle = options.GetPtr();
             int hr = Module1.PAIFN_EditCustomFileOptions((IPAIFileOptions**)&handle, 1, 1);
             Console.WriteLine("EditCustomFileOptions = {0}; file options:{1}", hr, PeldeZoProps(options.Properties));
@@ -153,6 +169,10 @@ namespace PassoloHost
         private static int PeldeZoView(string[] args)
         {
             CPAICustomFile file = PeldeZoFile(args[0], 1033, 1031);
+            if (file == null)
+            {
+                return 2;
+            }
             PeldeZoParse(file, enmParsingTypes.ptTOKENIZE);
             CPAIResource res = file.Resources.Find(r => r.Tokens.Exists(t => (string)t.Properties[enmTokenProperties.Name] == args[1]));
             if (res == null)
@@ -177,6 +197,11 @@ namespace PassoloHost
 
             IntPtr info = IntPtr.Zero;
             hr = Module1.PAIFN_GetStandardResourceInfo((IPAIResource*)res.GetPtr(), (uint)display.ID, (IPAIStandardResourceInfo**)&info);
+            if (hr != 0)
+            {
+                Console.WriteLine("GetStandardResourceInfo = {0}", hr);
+                return hr;
+            }
             char* path = stackalloc char[256];
             int temporary = 0;
             hr = Module1.StandardResourceInfo_GetData((CInternalStandardResourceInfo*)info, path, &temporary);
@@ -203,9 +228,12 @@ namespace PassoloHost
             Console.WriteLine("GetCustomParserData = {0}: {1} \"{2}\" flags {3}", hr, data.FileExt, data.FileDesc, data.Flags);
             for (int i = 0; ; i++)
             {
-                char* name = (char*)Marshal.StringToBSTR(string.Empty), desc = (char*)Marshal.StringToBSTR(string.Empty), rule = (char*)Marshal.StringToBSTR(string.Empty);
+                char* name = null, desc = null, rule = null;
                 hr = Module1.PAIFN_GetTargetPathRule(i, &name, &desc, &rule);
                 Console.WriteLine("GetTargetPathRule({0}) = {1}{2}", i, hr, hr == 0 ? ": " + new string(name) + ": " + new string(rule) + " (" + new string(desc) + ")" : string.Empty);
+                Marshal.FreeBSTR((IntPtr)name);
+                Marshal.FreeBSTR((IntPtr)desc);
+                Marshal.FreeBSTR((IntPtr)rule);
                 if (hr != 0)
                 {
                     break;
@@ -217,6 +245,7 @@ namespace PassoloHost
                 hr = Module1.PAIFN_QueryTargetPath(par, project, src, 1031, &result);
             }
             Console.WriteLine("QueryTargetPath = {0}: {1}", hr, result == null ? "(Passolo's own rule)" : new string(result));
+            Marshal.FreeBSTR((IntPtr)result);
             foreach (string id in new[] { "JsonIcon", "ArbIcon", "None" })
             {
                 IntPtr icon = IntPtr.Zero;

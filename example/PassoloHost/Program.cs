@@ -117,7 +117,7 @@ namespace PassoloHost
         }
 
         /// <summary>
-        /// Starts, then switches to the add-in whose DLL has that name (e.g. "PeldeZo"); null where none has.
+        /// Starts, then switches to the add-in whose DLL has that name (e.g. "PeldeZo"); null where none has or its Initialize fails.
         /// </summary>
         internal static AddInEntry Switch(string name)
         {
@@ -128,7 +128,11 @@ namespace PassoloHost
                 Console.WriteLine("add-in not found: " + name);
                 return null;
             }
-            Switch(addIn);
+            if (Switch(addIn) != 0)
+            {
+                Console.WriteLine("add-in not initialized: " + name);
+                return null;
+            }
             return addIn;
         }
 
