@@ -1,4 +1,4 @@
-using b;
+using Pass.AddIn.Framework.Native;
 using Pass.AddIn.Core;
 using Pass.AddIn.Framework;
 using System;
@@ -139,8 +139,8 @@ internal partial class Module1
             else
             {
                 CInternalCustomControls* ptr = (CInternalCustomControls*)Module1.@new(8u);
-                Module1.CustomControlsRoot_Create((c*)((byte*)ptr + 4));
-                Module1.CustomControlsRoot_Set((c*)((byte*)ptr + 4), ipainetCustomControls);
+                Module1.CustomControlsRoot_Create((CustomControlsRoot*)((byte*)ptr + 4));
+                Module1.CustomControlsRoot_Set((CustomControlsRoot*)((byte*)ptr + 4), ipainetCustomControls);
                 *(IntPtr*)pfn = (IntPtr)ptr;
                 result = 0;
             }

@@ -1,4 +1,4 @@
-using b;
+using Pass.AddIn.Framework.Native;
 using System;
 using System.Runtime.InteropServices;
 
@@ -21,71 +21,69 @@ internal partial class Module1
 
     internal static __enative_startup_state __native_startup_state;
 
-    // default domain initialized, uninitialization needed, native startup done by the module, CRT started
-    internal static bool gd;
+    internal static bool _defaultDomainInitialized;
 
-    internal static bool ge;
+    internal static bool _needsUninitialization;
 
-    internal static bool gf;
+    internal static bool _nativeInitialized;
 
-    internal static bool go;
+    internal static bool _crtStarted;
 
-    // references of the module's domains
-    internal static int gg;
+    internal static int _domainReferences;
 
-    // the atexit list of the default domain: size, begin, end
-    internal static uint gs;
+    // the atexit list of the default domain
+    internal static uint __exit_list_size_m;
 
-    internal static unsafe delegate*<void>* gt;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
 
-    internal static unsafe delegate*<void>* gu;
+    internal static unsafe delegate*<void>* __onexitend_m;
 
-    internal unsafe static CInternalExportWriter* iq(CInternalExportWriter* t)
+    internal unsafe static CInternalExportWriter* ExportWriter_Create(CInternalExportWriter* t)
     {
-        Module1.ExportWriterRoot_Create((n*)((byte*)t + 4));
+        Module1.ExportWriterRoot_Create((ExportWriterRoot*)((byte*)t + 4));
         return t;
     }
 
-    internal unsafe static CInternalCustomEditor* hu(CInternalCustomEditor* t)
+    internal unsafe static CInternalCustomEditor* CustomEditor_Create(CInternalCustomEditor* t)
     {
-        Module1.CustomEditorRoot_Create((j*)((byte*)t + 4));
+        Module1.CustomEditorRoot_Create((CustomEditorRoot*)((byte*)t + 4));
         return t;
     }
 
-    internal unsafe static CInternalExtProject* jc(CInternalExtProject* t)
+    internal unsafe static CInternalExtProject* ExtProject_Create(CInternalExtProject* t)
     {
-        Module1.ExtProjectRoot_Create((q*)((byte*)t + 4));
+        Module1.ExtProjectRoot_Create((ExtProjectRoot*)((byte*)t + 4));
         return t;
     }
 
-    internal unsafe static CInternalGlossaryTranslator* jn(CInternalGlossaryTranslator* t)
+    internal unsafe static CInternalGlossaryTranslator* GlossaryTranslator_Create(CInternalGlossaryTranslator* t)
     {
-        Module1.GlossaryTranslatorRoot_Create((v*)((byte*)t + 4));
+        Module1.GlossaryTranslatorRoot_Create((GlossaryTranslatorRoot*)((byte*)t + 4));
         return t;
     }
 
-    internal unsafe static CInternalSpellCheck* ko(CInternalSpellCheck* t)
+    internal unsafe static CInternalSpellCheck* SpellCheck_Create(CInternalSpellCheck* t)
     {
-        Module1.SpellCheckRoot_Create((ab*)((byte*)t + 4));
+        Module1.SpellCheckRoot_Create((SpellCheckRoot*)((byte*)t + 4));
         return t;
     }
 
-    internal unsafe static CInternalSegmenter* kf(CInternalSegmenter* t)
+    internal unsafe static CInternalSegmenter* Segmenter_Create(CInternalSegmenter* t)
     {
-        Module1.SegmenterRoot_Create((y*)((byte*)t + 4));
+        Module1.SegmenterRoot_Create((SegmenterRoot*)((byte*)t + 4));
         return t;
     }
 
-    internal unsafe static CInternalStandardResourceInfo* la(CInternalStandardResourceInfo* t)
+    internal unsafe static CInternalStandardResourceInfo* StandardResourceInfo_Create(CInternalStandardResourceInfo* t)
     {
-        Module1.StandardResourceInfoRoot_Create((ae*)((byte*)t + 4));
+        Module1.StandardResourceInfoRoot_Create((StandardResourceInfoRoot*)((byte*)t + 4));
         return t;
     }
 
     /// <summary>
     /// Copies the string into the wide buffer of the given length, cut to fit, NUL-terminated.
     /// </summary>
-    internal unsafe static void lv(char* dest, string source, int length)
+    internal unsafe static void WriteString(char* dest, string source, int length)
     {
         int i = 0;
         if (source != null)
@@ -98,28 +96,28 @@ internal partial class Module1
         dest[i] = '\0';
     }
 
-    internal static bool mw()
+    internal static bool IsDefaultDomain()
     {
         return AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
-    internal static bool mx()
+    internal static bool HasNativeDllMain()
     {
         return Module1.__native_dllmain_reason != uint.MaxValue;
     }
 
-    internal unsafe static void na()
+    internal unsafe static void InitializeDefaultDomain()
     {
         Module1._initatexit_m();
-        Module1.gd = true;
+        Module1._defaultDomainInitialized = true;
     }
 
-    internal unsafe static void nr()
+    internal unsafe static void UninitializeDefaultDomain()
     {
         Module1.UninitializeDefaultDomain(null);
     }
 
-    internal unsafe static void no(LanguageSupport* pLS)
+    internal unsafe static void InitializeModule(LanguageSupport* pLS)
     {
         if (Module1.NeedsInitialization())
         {
@@ -130,17 +128,17 @@ internal partial class Module1
         Module1._initialized = 1;
     }
 
-    internal unsafe static void od(object value)
+    internal unsafe static void AllocLockHandle(object value)
     {
         Module1._lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal unsafe static object oe()
+    internal unsafe static object GetLockObject()
     {
         return Module1._lockHandle == null ? null : GCHandle.FromIntPtr((IntPtr)Module1._lockHandle).Target;
     }
 
-    internal unsafe static void of()
+    internal unsafe static void FreeLockHandle()
     {
         if (Module1._lockHandle != null)
         {

@@ -1,4 +1,4 @@
-using b;
+using Pass.AddIn.Framework.Native;
 using Pass.AddIn.Core;
 using Pass.AddIn.Framework;
 using Pass.Internal;
@@ -402,7 +402,7 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static c* CustomControlsRoot_Create(c* t)
+    internal unsafe static CustomControlsRoot* CustomControlsRoot_Create(CustomControlsRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -411,7 +411,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void CustomControlsRoot_Release(c* t)
+    internal unsafe static void CustomControlsRoot_Release(CustomControlsRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -420,7 +420,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetCustomControls CustomControlsRoot_Get(c* t)
+    internal unsafe static IPAINetCustomControls CustomControlsRoot_Get(CustomControlsRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -563,7 +563,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal unsafe static j* CustomEditorRoot_Create(j* t)
+    internal unsafe static CustomEditorRoot* CustomEditorRoot_Create(CustomEditorRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -572,7 +572,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static void CustomEditorRoot_Release(j* t)
+    internal unsafe static void CustomEditorRoot_Release(CustomEditorRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -581,7 +581,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetCustomEditor CustomEditorRoot_Get(j* t)
+    internal unsafe static IPAINetCustomEditor CustomEditorRoot_Get(CustomEditorRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -620,7 +620,7 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static n* ExportWriterRoot_Create(n* t)
+    internal unsafe static ExportWriterRoot* ExportWriterRoot_Create(ExportWriterRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -629,7 +629,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static void ExportWriterRoot_Release(n* t)
+    internal unsafe static void ExportWriterRoot_Release(ExportWriterRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -638,7 +638,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetExportWriter ExportWriterRoot_Get(n* t)
+    internal unsafe static IPAINetExportWriter ExportWriterRoot_Get(ExportWriterRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -713,7 +713,7 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static q* ExtProjectRoot_Create(q* t)
+    internal unsafe static ExtProjectRoot* ExtProjectRoot_Create(ExtProjectRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -722,7 +722,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void ExtProjectRoot_Release(q* t)
+    internal unsafe static void ExtProjectRoot_Release(ExtProjectRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -731,7 +731,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetExtProject ExtProjectRoot_Get(q* t)
+    internal unsafe static IPAINetExtProject ExtProjectRoot_Get(ExtProjectRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -879,7 +879,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal unsafe static v* GlossaryTranslatorRoot_Create(v* t)
+    internal unsafe static GlossaryTranslatorRoot* GlossaryTranslatorRoot_Create(GlossaryTranslatorRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -888,7 +888,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void GlossaryTranslatorRoot_Release(v* t)
+    internal unsafe static void GlossaryTranslatorRoot_Release(GlossaryTranslatorRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -897,7 +897,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetGlossaryTranslator GlossaryTranslatorRoot_Get(v* t)
+    internal unsafe static IPAINetGlossaryTranslator GlossaryTranslatorRoot_Get(GlossaryTranslatorRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -927,7 +927,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal unsafe static y* SegmenterRoot_Create(y* t)
+    internal unsafe static SegmenterRoot* SegmenterRoot_Create(SegmenterRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -936,7 +936,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static void SegmenterRoot_Release(y* t)
+    internal unsafe static void SegmenterRoot_Release(SegmenterRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -945,7 +945,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetSegmenter SegmenterRoot_Get(y* t)
+    internal unsafe static IPAINetSegmenter SegmenterRoot_Get(SegmenterRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -1008,7 +1008,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal unsafe static ab* SpellCheckRoot_Create(ab* t)
+    internal unsafe static SpellCheckRoot* SpellCheckRoot_Create(SpellCheckRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -1017,7 +1017,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static void SpellCheckRoot_Release(ab* t)
+    internal unsafe static void SpellCheckRoot_Release(SpellCheckRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -1026,7 +1026,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetSpellCheck SpellCheckRoot_Get(ab* t)
+    internal unsafe static IPAINetSpellCheck SpellCheckRoot_Get(SpellCheckRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -1076,7 +1076,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal unsafe static ae* StandardResourceInfoRoot_Create(ae* t)
+    internal unsafe static StandardResourceInfoRoot* StandardResourceInfoRoot_Create(StandardResourceInfoRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)t = (int)intPtr.ToPointer();
@@ -1085,7 +1085,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void StandardResourceInfoRoot_Release(ae* t)
+    internal unsafe static void StandardResourceInfoRoot_Release(StandardResourceInfoRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -1094,7 +1094,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IPAINetStandardResourceInfo StandardResourceInfoRoot_Get(ae* t)
+    internal unsafe static IPAINetStandardResourceInfo StandardResourceInfoRoot_Get(StandardResourceInfoRoot* t)
     {
         IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -1384,7 +1384,7 @@ internal partial class Module1
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Module1.iq(ptr);
+                        ptr2 = Module1.ExportWriter_Create(ptr);
                     }
                     else
                     {
@@ -1399,7 +1399,7 @@ internal partial class Module1
                         Module1.delete(ptr);
                     }
                 }
-                Module1.ExportWriterRoot_Set((n*)((byte*)ptr2 + 4), exportWriter);
+                Module1.ExportWriterRoot_Set((ExportWriterRoot*)((byte*)ptr2 + 4), exportWriter);
                 *(IntPtr*)expwriter = (IntPtr)ptr2;
                 result = 0;
             }
@@ -1651,7 +1651,7 @@ internal partial class Module1
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Module1.hu(ptr);
+                        ptr2 = Module1.CustomEditor_Create(ptr);
                     }
                     else
                     {
@@ -1666,7 +1666,7 @@ internal partial class Module1
                         Module1.delete(ptr);
                     }
                 }
-                Module1.CustomEditorRoot_Set((j*)((byte*)ptr2 + 4), ipainetCustomEditor);
+                Module1.CustomEditorRoot_Set((CustomEditorRoot*)((byte*)ptr2 + 4), ipainetCustomEditor);
                 *(IntPtr*)pfn = (IntPtr)ptr2;
                 result = 0;
             }
@@ -2013,7 +2013,7 @@ internal partial class Module1
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Module1.jc(ptr);
+                        ptr2 = Module1.ExtProject_Create(ptr);
                     }
                     else
                     {
@@ -2028,7 +2028,7 @@ internal partial class Module1
                         Module1.delete(ptr);
                     }
                 }
-                Module1.ExtProjectRoot_Set((q*)((byte*)ptr2 + 4), ipainetExtProject);
+                Module1.ExtProjectRoot_Set((ExtProjectRoot*)((byte*)ptr2 + 4), ipainetExtProject);
                 *(IntPtr*)extproject = (IntPtr)ptr2;
                 result = 0;
             }
@@ -2506,7 +2506,7 @@ internal partial class Module1
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Module1.ko(ptr);
+                        ptr2 = Module1.SpellCheck_Create(ptr);
                     }
                     else
                     {
@@ -2521,7 +2521,7 @@ internal partial class Module1
                         Module1.delete(ptr);
                     }
                 }
-                Module1.SpellCheckRoot_Set((ab*)((byte*)ptr2 + 4), spellChecker);
+                Module1.SpellCheckRoot_Set((SpellCheckRoot*)((byte*)ptr2 + 4), spellChecker);
                 *(IntPtr*)spellcheck = (IntPtr)ptr2;
                 result = 0;
             }
@@ -2550,7 +2550,7 @@ internal partial class Module1
             {
                 if (ptr != null)
                 {
-                    ptr2 = Module1.kf(ptr);
+                    ptr2 = Module1.Segmenter_Create(ptr);
                 }
                 else
                 {
@@ -2568,13 +2568,13 @@ internal partial class Module1
             IPAINetSegmenter segmenter2 = component.GetSegmenter((int)langid);
             if (segmenter == null || segmenter2 == null)
             {
-                Module1.SegmenterRoot_Release((y*)((byte*)ptr2 + 4));
+                Module1.SegmenterRoot_Release((SegmenterRoot*)((byte*)ptr2 + 4));
                 Module1.delete(ptr2);
                 result = 1;
             }
             else
             {
-                Module1.SegmenterRoot_Set((y*)((byte*)ptr2 + 4), segmenter2);
+                Module1.SegmenterRoot_Set((SegmenterRoot*)((byte*)ptr2 + 4), segmenter2);
                 *(IntPtr*)segmenter = (IntPtr)ptr2;
                 result = 0;
             }
@@ -2611,7 +2611,7 @@ internal partial class Module1
             {
                 if (ptr != null)
                 {
-                    ptr2 = Module1.la(ptr);
+                    ptr2 = Module1.StandardResourceInfo_Create(ptr);
                 }
                 else
                 {
@@ -2626,7 +2626,7 @@ internal partial class Module1
                     Module1.delete(ptr);
                 }
             }
-            Module1.StandardResourceInfoRoot_Set((ae*)((byte*)ptr2 + 4), standardResourceInfo);
+            Module1.StandardResourceInfoRoot_Set((StandardResourceInfoRoot*)((byte*)ptr2 + 4), standardResourceInfo);
             *(IntPtr*)data = (IntPtr)ptr2;
             result = 0;
         }
@@ -2708,7 +2708,7 @@ internal partial class Module1
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Module1.jn(ptr);
+                        ptr2 = Module1.GlossaryTranslator_Create(ptr);
                     }
                     else
                     {
@@ -2723,7 +2723,7 @@ internal partial class Module1
                         Module1.delete(ptr);
                     }
                 }
-                Module1.GlossaryTranslatorRoot_Set((v*)((byte*)ptr2 + 4), glossaryTranslator);
+                Module1.GlossaryTranslatorRoot_Set((GlossaryTranslatorRoot*)((byte*)ptr2 + 4), glossaryTranslator);
                 *(IntPtr*)glossarytranslator = (IntPtr)ptr2;
                 result = 0;
             }
@@ -2737,7 +2737,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static c* CustomControlsRoot_Set(c* pcic, IPAINetCustomControls value)
+    internal unsafe static CustomControlsRoot* CustomControlsRoot_Set(CustomControlsRoot* pcic, IPAINetCustomControls value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2747,7 +2747,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static j* CustomEditorRoot_Set(j* pcic, IPAINetCustomEditor value)
+    internal unsafe static CustomEditorRoot* CustomEditorRoot_Set(CustomEditorRoot* pcic, IPAINetCustomEditor value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2757,7 +2757,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static q* ExtProjectRoot_Set(q* pcic, IPAINetExtProject value)
+    internal unsafe static ExtProjectRoot* ExtProjectRoot_Set(ExtProjectRoot* pcic, IPAINetExtProject value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2767,7 +2767,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static ab* SpellCheckRoot_Set(ab* pcic, IPAINetSpellCheck value)
+    internal unsafe static SpellCheckRoot* SpellCheckRoot_Set(SpellCheckRoot* pcic, IPAINetSpellCheck value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2777,7 +2777,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static n* ExportWriterRoot_Set(n* pcic, IPAINetExportWriter value)
+    internal unsafe static ExportWriterRoot* ExportWriterRoot_Set(ExportWriterRoot* pcic, IPAINetExportWriter value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2787,7 +2787,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static y* SegmenterRoot_Set(y* pcic, IPAINetSegmenter value)
+    internal unsafe static SegmenterRoot* SegmenterRoot_Set(SegmenterRoot* pcic, IPAINetSegmenter value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2797,7 +2797,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static ae* StandardResourceInfoRoot_Set(ae* pcic, IPAINetStandardResourceInfo value)
+    internal unsafe static StandardResourceInfoRoot* StandardResourceInfoRoot_Set(StandardResourceInfoRoot* pcic, IPAINetStandardResourceInfo value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2807,7 +2807,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static v* GlossaryTranslatorRoot_Set(v* pcic, IPAINetGlossaryTranslator value)
+    internal unsafe static GlossaryTranslatorRoot* GlossaryTranslatorRoot_Set(GlossaryTranslatorRoot* pcic, IPAINetGlossaryTranslator value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -2893,7 +2893,7 @@ internal partial class Module1
 
     internal unsafe static void CopyStringToBuffer(string source, char* dest, int maxelements)
     {
-        Module1.lv(dest, source, maxelements);
+        Module1.WriteString(dest, source, maxelements);
     }
 
     internal unsafe static char* AllocBSTR(string data)
@@ -2981,13 +2981,13 @@ internal partial class Module1
     {
         *(int*)file = (int)fileManaged.Mode;
         string path = fileManaged.Path;
-        Module1.lv((char*)((long)file + 4L), path, 260);
+        Module1.WriteString((char*)((long)file + 4L), path, 260);
         *(int*)((long)file + 528L) = fileManaged.ExportID;
         *(short*)((long)file + 524L) = (short)fileManaged.LangID;
         string splitID = fileManaged.SplitID;
-        Module1.lv((char*)((long)file + 532L), splitID, 20);
+        Module1.WriteString((char*)((long)file + 532L), splitID, 20);
         string exportInfo = fileManaged.ExportInfo;
-        Module1.lv((char*)((long)file + 572L), exportInfo, 1000);
+        Module1.WriteString((char*)((long)file + 572L), exportInfo, 1000);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -3099,7 +3099,7 @@ internal partial class Module1
     internal static bool NeedsInitialization()
     {
         int num;
-        if ((Module1.mw() && !Module1.gd) || (Module1.mx() && !Module1.gf && Module1.__native_startup_state == (__enative_startup_state)0))
+        if ((Module1.IsDefaultDomain() && !Module1._defaultDomainInitialized) || (Module1.HasNativeDllMain() && !Module1._nativeInitialized && Module1.__native_startup_state == (__enative_startup_state)0))
         {
             num = 1;
         }
@@ -3113,21 +3113,21 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsUninitialization()
     {
-        return Module1.ge;
+        return Module1._needsUninitialization;
     }
 
     [SecurityCritical]
     internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* pLS)
     {
-        Module1.StringRoot_Set((ax*)pLS, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        Module1.na();
+        Module1.StringRoot_Set((StringRoot*)pLS, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        Module1.InitializeDefaultDomain();
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     internal unsafe static void RegisterUnloadEvents(LanguageSupport* pLS)
     {
-        Module1.StringRoot_Set((ax*)pLS, "The C++ module failed to load during registration for the unload events.\n");
+        Module1.StringRoot_Set((StringRoot*)pLS, "The C++ module failed to load during registration for the unload events.\n");
         EventHandler value = new EventHandler(Module1.OnDomainUnload);
         ModuleUninitializer._ModuleUninitializer.AddHandler(value);
     }
@@ -3142,14 +3142,14 @@ internal partial class Module1
     internal unsafe static int UninitializeDefaultDomain(void* cookie)
     {
         _exit_callback();
-        Module1.gd = false;
-        if (Module1.go)
+        Module1._defaultDomainInitialized = false;
+        if (Module1._crtStarted)
         {
             Module1._cexit();
             Module1.__native_startup_state = (__enative_startup_state)0;
-            Module1.go = false;
+            Module1._crtStarted = false;
         }
-        Module1.gf = false;
+        Module1._nativeInitialized = false;
         return 0;
     }
 
@@ -3160,11 +3160,11 @@ internal partial class Module1
     {
         if (Module1._initialized != 0 && Interlocked.Exchange(ref Module1._unloadStarted, 1) == 0)
         {
-            bool lastReference = Interlocked.Decrement(ref Module1.gg) == 0;
+            bool lastReference = Interlocked.Decrement(ref Module1._domainReferences) == 0;
             _app_exit_callback();
             if (lastReference)
             {
-                Module1.nr();
+                Module1.UninitializeDefaultDomain();
             }
         }
     }
@@ -3176,11 +3176,11 @@ internal partial class Module1
     {
         try
         {
-            bool flag = Interlocked.Decrement(ref Module1.gg) == 0;
+            bool flag = Interlocked.Decrement(ref Module1._domainReferences) == 0;
             Module1.UninitializeAppDomain();
             if (flag)
             {
-                Module1.nr();
+                Module1.UninitializeDefaultDomain();
             }
         }
         catch (Exception ex)
@@ -3192,14 +3192,14 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static LanguageSupport* LanguageSupport_Create(LanguageSupport* ls)
     {
-        Module1.StringRoot_Create((ax*)ls);
+        Module1.StringRoot_Create((StringRoot*)ls);
         return ls;
     }
 
     [SecurityCritical]
     internal unsafe static void LanguageSupport_Release(LanguageSupport* U1)
     {
-        Module1.StringRoot_Release((ax*)U1);
+        Module1.StringRoot_Release((StringRoot*)U1);
     }
 
     [SecurityCritical]
@@ -3211,17 +3211,17 @@ internal partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            Module1.StringRoot_Set((ax*)pLS, "The C++ module failed to load.\n");
+            Module1.StringRoot_Set((StringRoot*)pLS, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
             }
             finally
             {
-                Interlocked.Increment(ref Module1.gg);
+                Interlocked.Increment(ref Module1._domainReferences);
                 flag = true;
             }
-            Module1.no(pLS);
+            Module1.InitializeModule(pLS);
         }
         catch (Exception exception)
         {
@@ -3229,13 +3229,13 @@ internal partial class Module1
             {
                 Module1.CleanupAfterLoadFailure(pLS, exception);
             }
-            throw new ModuleLoadException(Module1.StringRoot_Get((ax*)pLS), exception);
+            throw new ModuleLoadException(Module1.StringRoot_Get((StringRoot*)pLS), exception);
         }
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static ax* StringRoot_Create(ax* pcic)
+    internal unsafe static StringRoot* StringRoot_Create(StringRoot* pcic)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(int*)pcic = (int)intPtr.ToPointer();
@@ -3244,7 +3244,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void StringRoot_Release(ax* pcic)
+    internal unsafe static void StringRoot_Release(StringRoot* pcic)
     {
         IntPtr intPtr = (IntPtr)(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -3254,7 +3254,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static ax* StringRoot_Set(ax* pcic, string value)
+    internal unsafe static StringRoot* StringRoot_Set(StringRoot* pcic, string value)
     {
         IntPtr intPtr = new IntPtr(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -3263,7 +3263,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static string StringRoot_Get(ax* pcic)
+    internal unsafe static string StringRoot_Get(StringRoot* pcic)
     {
         IntPtr intPtr = (IntPtr)(*(int*)pcic);
         GCHandle gchandle = (GCHandle)intPtr;
@@ -3287,7 +3287,7 @@ internal partial class Module1
     internal unsafe static void SetLockObject(object value)
     {
         Module1._lockHandle = null;
-        Module1.od(value);
+        Module1.AllocLockHandle(value);
     }
 
     [SecuritySafeCritical]
@@ -3296,7 +3296,7 @@ internal partial class Module1
     internal static bool IsLockInitialized()
     {
         int num;
-        if (Module1.oe() == null)
+        if (Module1.GetLockObject() == null)
         {
             num = 0;
         }
@@ -3314,7 +3314,7 @@ internal partial class Module1
         if (!Module1.IsLockInitialized())
         {
             Module1._lockHandle = null;
-            Module1.od(new object());
+            Module1.AllocLockHandle(new object());
             Module1._lockCount = 0;
         }
         Module1._lockCount++;
@@ -3327,7 +3327,7 @@ internal partial class Module1
         Module1._lockCount--;
         if (Module1._lockCount == 0)
         {
-            Module1.of();
+            Module1.FreeLockHandle();
         }
     }
 
@@ -3335,14 +3335,14 @@ internal partial class Module1
     [SecurityCritical]
     internal static void EnterLock()
     {
-        Monitor.Enter(Module1.oe());
+        Monitor.Enter(Module1.GetLockObject());
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static void ExitLock()
     {
-        Monitor.Exit(Module1.oe());
+        Monitor.Exit(Module1.GetLockObject());
     }
 
     [DebuggerStepThrough]
@@ -3353,7 +3353,7 @@ internal partial class Module1
         bool flag = false;
         if (Module1.IsLockInitialized())
         {
-            Monitor.Enter(Module1.oe());
+            Monitor.Enter(Module1.GetLockObject());
             flag = true;
         }
         return flag;
@@ -3367,7 +3367,7 @@ internal partial class Module1
         bool flag = false;
         if (Module1.IsLockInitialized())
         {
-            Monitor.Exit(Module1.oe());
+            Monitor.Exit(Module1.GetLockObject());
             flag = true;
         }
         return flag;
@@ -3389,7 +3389,7 @@ internal partial class Module1
         Module1._lockCount--;
         if (Module1._lockCount == 0)
         {
-            Module1.of();
+            Module1.FreeLockHandle();
         }
     }
 
@@ -3480,9 +3480,9 @@ internal partial class Module1
         if (Module1.EnsureLock() == flag)
         {
             IntPtr ptr = Marshal.AllocHGlobal(128);
-            Module1.gt = (delegate*<void>*)Module1.EncodePointer(ptr.ToPointer());
-            Module1.gu = Module1.gt;
-            Module1.gs = 32U;
+            Module1.__onexitbegin_m = (delegate*<void>*)Module1.EncodePointer(ptr.ToPointer());
+            Module1.__onexitend_m = Module1.__onexitbegin_m;
+            Module1.__exit_list_size_m = 32U;
             result = 1;
         }
         return result;

@@ -5,7 +5,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace b
+namespace Pass.AddIn.Framework.Native
 {
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct HWND__
@@ -288,47 +288,47 @@ namespace b
 
     // The roots (gcroot): a GCHandle kept as int.
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct c
+    internal struct CustomControlsRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct j
+    internal struct CustomEditorRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct n
+    internal struct ExportWriterRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct q
+    internal struct ExtProjectRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct v
+    internal struct GlossaryTranslatorRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct y
+    internal struct SegmenterRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ab
+    internal struct SpellCheckRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ae
+    internal struct StandardResourceInfoRoot
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ax
+    internal struct StringRoot
     {
     }
 

@@ -1,7 +1,7 @@
 // The PeldeZo add-in's commands: Passolo's part for parsing, generating and checking JSON, RESJSON and ARB files,
 // the add-in's setup and file options dialogs, the source view of a token and the parser data, each through
 // the framework's PAIFN_* functions. Languages are Passolo language ids (1033 en-US, 1031 de-DE, 1049 ru-RU...).
-using b;
+using Pass.AddIn.Framework.Native;
 using Pass.AddIn.Core;
 using System;
 using System.Collections;

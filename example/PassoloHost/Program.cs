@@ -3,7 +3,7 @@
 // each is switched to, loaded and initialized, then the command's PAIFN_* function is called and what came back
 // is printed. A command is a method of Program marked [Command("name args...")]; the add-ins' commands are
 // in their own files of this partial class.
-using b;
+using Pass.AddIn.Framework.Native;
 using Pass.AddIn.Core;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 // The DnTradosStudio commands: Passolo's part for the Trados Studio add-in. Each gives the add-in data folder
 // (INIT_ADDINDATAPATH: it holds TradosStudioSettings.xml and TradosStudioServers.xml) to PAIFN_Initialize,
 // calls one translation function, prints what came back, then PAIFN_Exit (Main prints the log lines).
-using b;
+using Pass.AddIn.Framework.Native;
 using Pass.AddIn.Core;
 using System;
 using System.IO;

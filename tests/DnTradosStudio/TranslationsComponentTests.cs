@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using b;
+using Pass.AddIn.Framework.Native;
 using DnTradosStudio;
 using DnTradosStudio.Setup;
 using DnTradosStudio.TMInternals;

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using b;
+using Pass.AddIn.Framework.Native;
 using Pass.AddIn.Core;
 using Pass.Internal;
 using Xunit;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using b;
+using Pass.AddIn.Framework.Native;
 using Xunit;
 using Pass.AddIn.Core;
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using b;
+using Pass.AddIn.Framework.Native;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Pass.AddIn.Core;
