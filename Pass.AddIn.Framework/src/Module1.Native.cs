@@ -101,11 +101,6 @@ internal partial class Module1
         return AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
-    internal static bool HasNativeDllMain()
-    {
-        return Module1.__native_dllmain_reason != uint.MaxValue;
-    }
-
     internal unsafe static void InitializeDefaultDomain()
     {
         Module1._initatexit_m();

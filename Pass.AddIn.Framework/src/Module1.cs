@@ -2993,71 +2993,35 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasDllMainReason()
     {
-        int num;
-        if (Module1.__native_dllmain_reason != uint.MaxValue)
-        {
-            num = 1;
-        }
-        else
-        {
-            num = 0;
-        }
-        return (byte)num != 0;
+        return Module1.__native_dllmain_reason != uint.MaxValue;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsProcessAttach()
     {
-        return (byte)((Module1.__native_dllmain_reason == 1u) ? 1 : 0) != 0;
+        return Module1.__native_dllmain_reason == 1u;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsProcessDetach()
     {
-        return (byte)((Module1.__native_dllmain_reason == 0u) ? 1 : 0) != 0;
+        return Module1.__native_dllmain_reason == 0u;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasVcclritReason()
     {
-        int num;
-        if (Module1.__native_vcclrit_reason != uint.MaxValue)
-        {
-            num = 1;
-        }
-        else
-        {
-            num = 0;
-        }
-        return (byte)num != 0;
+        return Module1.__native_vcclrit_reason != uint.MaxValue;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsSafeToRunManagedCode()
     {
-        int num;
-        if (Module1.__native_dllmain_reason != uint.MaxValue)
-        {
-            num = 1;
-        }
-        else
-        {
-            num = 0;
-        }
-        if ((byte)num == 0)
+        if (Module1.__native_dllmain_reason == uint.MaxValue)
         {
             return true;
         }
-        int num2;
-        if (Module1.__native_vcclrit_reason != uint.MaxValue)
-        {
-            num2 = 1;
-        }
-        else
-        {
-            num2 = 0;
-        }
-        return (byte)num2 != 0 || ((byte)((Module1.__native_dllmain_reason == 1u) ? 1 : 0) == 0 && (byte)((Module1.__native_dllmain_reason == 0u) ? 1 : 0) == 0);
+        return Module1.__native_vcclrit_reason != uint.MaxValue || (Module1.__native_dllmain_reason != 1u && Module1.__native_dllmain_reason != 0u);
     }
 
     internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
@@ -3098,16 +3062,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsInitialization()
     {
-        int num;
-        if ((Module1.IsDefaultDomain() && !Module1._defaultDomainInitialized) || (Module1.HasNativeDllMain() && !Module1._nativeInitialized && Module1.__native_startup_state == (__enative_startup_state)0))
-        {
-            num = 1;
-        }
-        else
-        {
-            num = 0;
-        }
-        return (byte)num != 0;
+        return (Module1.IsDefaultDomain() && !Module1._defaultDomainInitialized) || (Module1.HasDllMainReason() && !Module1._nativeInitialized && Module1.__native_startup_state == __enative_startup_state.__uninitialized);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -3146,7 +3101,7 @@ internal partial class Module1
         if (Module1._crtStarted)
         {
             Module1._cexit();
-            Module1.__native_startup_state = (__enative_startup_state)0;
+            Module1.__native_startup_state = __enative_startup_state.__uninitialized;
             Module1._crtStarted = false;
         }
         Module1._nativeInitialized = false;
@@ -3197,9 +3152,9 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal unsafe static void LanguageSupport_Release(LanguageSupport* U1)
+    internal unsafe static void LanguageSupport_Release(LanguageSupport* pLS)
     {
-        Module1.StringRoot_Release((StringRoot*)U1);
+        Module1.StringRoot_Release((StringRoot*)pLS);
     }
 
     [SecurityCritical]
@@ -3295,16 +3250,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsLockInitialized()
     {
-        int num;
-        if (Module1.GetLockObject() == null)
-        {
-            num = 0;
-        }
-        else
-        {
-            num = 1;
-        }
-        return (byte)num != 0;
+        return Module1.GetLockObject() != null;
     }
 
     [SecurityCritical]
