@@ -43,7 +43,7 @@ namespace Tests.DnTradosStudio
 			_Matches.Add(matchRate + " " + target + " (" + origin + ")");
 		}
 
-		private string Path1(string name)
+		private string DataFile(string name)
 		{
 			return Path.Combine(_Folder, name);
 		}
@@ -57,8 +57,8 @@ namespace Tests.DnTradosStudio
 
 		private TradosStudioLanguagePairs Load(string pairs)
 		{
-			File.WriteAllText(Path1(SDLServerInfoList.FileName), "<Servers><Server name='Local' uri='" + Path1("server") + "'/><Server name='Gone' uri='" + Path1("gone") + "'/></Servers>");
-			File.WriteAllText(Path1(AddinSetup.FileName), "<TradosStudio>" + pairs + "</TradosStudio>");
+			File.WriteAllText(DataFile(SDLServerInfoList.FileName), "<Servers><Server name='Local' uri='" + DataFile("server") + "'/><Server name='Gone' uri='" + DataFile("gone") + "'/></Servers>");
+			File.WriteAllText(DataFile(AddinSetup.FileName), "<TradosStudio>" + pairs + "</TradosStudio>");
 			TradosStudioLanguagePairs languagePairs = new TradosStudioLanguagePairs(this);
 			languagePairs.InitializeLanguagePairs(AddinSetup.Load(_Folder));
 			return languagePairs;
@@ -86,17 +86,17 @@ namespace Tests.DnTradosStudio
 		public void StoreTranslation_AddsOrOverwritesUnitWithUpdateUser(string userType, string user)
 		{
 			user = user ?? WindowsIdentity.GetCurrent().Name;
-			WriteTM(Path1("file.xml"));
-			WriteTM(Path1("server/shared.xml"));
-			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><Update user='" + userType + "' tm='" + Path1("file.xml") + "'><Field name='Project' value='Demo'/></Update>"
-				+ "<TM name='File' path='" + Path1("file.xml") + "'/><TM id='s' type='Server' server='Local' name='Shared' path='shared.xml'/><TM path='" + Path1("none.xml") + "' update='false'/></LanguagePair>");
+			WriteTM(DataFile("file.xml"));
+			WriteTM(DataFile("server/shared.xml"));
+			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><Update user='" + userType + "' tm='" + DataFile("file.xml") + "'><Field name='Project' value='Demo'/></Update>"
+				+ "<TM name='File' path='" + DataFile("file.xml") + "'/><TM id='s' type='Server' server='Local' name='Shared' path='shared.xml'/><TM path='" + DataFile("none.xml") + "' update='false'/></LanguagePair>");
 
 			Store(pairs, "Open the file", "Datei offnen");
 			Store(pairs, "Open the file", "Datei öffnen");
 			Store(pairs, "Close", "Schließen");
 
-			Assert.Equal(new[] { "Open the file=Datei öffnen by " + user + " Project:Demo", "Close=Schließen by " + user + " Project:Demo" }, Units(Path1("file.xml")));
-			Assert.Equal(new[] { "Open the file=Datei öffnen by " + user, "Close=Schließen by " + user }, Units(Path1("server/shared.xml")));
+			Assert.Equal(new[] { "Open the file=Datei öffnen by " + user + " Project:Demo", "Close=Schließen by " + user + " Project:Demo" }, Units(DataFile("file.xml")));
+			Assert.Equal(new[] { "Open the file=Datei öffnen by " + user, "Close=Schließen by " + user }, Units(DataFile("server/shared.xml")));
 			Assert.Empty(_Log);
 		}
 
@@ -107,10 +107,10 @@ namespace Tests.DnTradosStudio
 		[InlineData(0, false, false, 50, 5, "100 Datei öffnen (Trados Studio: A)|100 Die Datei öffnen (Trados Studio: B)")]
 		public void Translate_SendsFuzzyMatchesBestFirst(int penalty, bool firstTMOnly, bool fuzzy, int minMatch, int maxCount, string expected)
 		{
-			WriteTM(Path1("a.xml"), "Close the window=Fenster schließen", "Open the files=Dateien öffnen", "Open the file=Datei öffnen");
-			WriteTM(Path1("b.xml"), "Open the file=Die Datei öffnen");
+			WriteTM(DataFile("a.xml"), "Close the window=Fenster schließen", "Open the files=Dateien öffnen", "Open the file=Datei öffnen");
+			WriteTM(DataFile("b.xml"), "Open the file=Die Datei öffnen");
 			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en' target='de'><Search fuzzy='" + fuzzy.ToString().ToLower() + "' firstTMOnly='" + firstTMOnly.ToString().ToLower() + "'/>"
-				+ "<TM name='A' penalty='" + penalty + "' path='" + Path1("a.xml") + "'/><TM name='B' path='" + Path1("b.xml") + "'/></LanguagePair>");
+				+ "<TM name='A' penalty='" + penalty + "' path='" + DataFile("a.xml") + "'/><TM name='B' path='" + DataFile("b.xml") + "'/></LanguagePair>");
 
 			pairs.Translate(Request("Open the file", minMatch, maxCount));
 
@@ -120,8 +120,8 @@ namespace Tests.DnTradosStudio
 		[Fact]
 		public void GetConcordances_FindsUnitsByWords()
 		{
-			WriteTM(Path1("a.xml"), "Close the window=Fenster schließen", "Open the files=Dateien öffnen", "Open the file=Datei öffnen");
-			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><TM name='A' path='" + Path1("a.xml") + "' concordance='true'/><TM name='B' concordance='false' path='" + Path1("a.xml") + "'/></LanguagePair>");
+			WriteTM(DataFile("a.xml"), "Close the window=Fenster schließen", "Open the files=Dateien öffnen", "Open the file=Datei öffnen");
+			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><TM name='A' path='" + DataFile("a.xml") + "' concordance='true'/><TM name='B' concordance='false' path='" + DataFile("a.xml") + "'/></LanguagePair>");
 
 			pairs.GetConcordances(Request("open FILE", 50, 5));
 
@@ -150,9 +150,9 @@ namespace Tests.DnTradosStudio
 		[InlineData(9, "100 Open the file=Datei öffnen|92 Open the files=Dateien öffnen")]
 		public void AutoTranslate_SendsUntilCallbackStops(int stopAfter, string expected)
 		{
-			WriteTM(Path1("a.xml"), "Close the window=Fenster schließen", "Open the files=Dateien öffnen", "Open the file=Datei öffnen");
-			WriteTM(Path1("b.xml"), "Open the file=Die Datei öffnen");
-			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><TM name='A' path='" + Path1("a.xml") + "'/><TM name='B' pretranslate='false' path='" + Path1("b.xml") + "'/></LanguagePair>");
+			WriteTM(DataFile("a.xml"), "Close the window=Fenster schließen", "Open the files=Dateien öffnen", "Open the file=Datei öffnen");
+			WriteTM(DataFile("b.xml"), "Open the file=Die Datei öffnen");
+			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><TM name='A' path='" + DataFile("a.xml") + "'/><TM name='B' pretranslate='false' path='" + DataFile("b.xml") + "'/></LanguagePair>");
 			AutoCallback callback = new AutoCallback { StopAfter = stopAfter };
 
 			pairs.AutoTranslate(Request("Open the file", 80, 5), callback);
@@ -165,8 +165,8 @@ namespace Tests.DnTradosStudio
 		[InlineData("type='Server' server='Gone' path='a.xml'", "cannot be reached")]
 		public void Translate_TMThatCannotBeOpened_IsLoggedAndShutDown(string broken, string error)
 		{
-			WriteTM(Path1("b.xml"), "Open the file=Die Datei öffnen");
-			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><TM name='Broken' " + broken + "/><TM name='B' path='" + Path1("b.xml") + "'/></LanguagePair>");
+			WriteTM(DataFile("b.xml"), "Open the file=Die Datei öffnen");
+			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE'><TM name='Broken' " + broken + "/><TM name='B' path='" + DataFile("b.xml") + "'/></LanguagePair>");
 
 			pairs.Translate(Request("Open the file", 50, 5));
 			pairs.Translate(Request("Open the file", 50, 5));
@@ -175,27 +175,27 @@ namespace Tests.DnTradosStudio
 			Assert.Single(_Log);
 			Assert.StartsWith("Trados Studio TM \"Broken\" cannot be opened: ", _Log[0]);
 			Assert.Contains(error, _Log[0]);
-			Assert.Contains("TradosStudioTM.OpenTradosStudioTM: ", File.ReadAllText(Path1(AddinLogger.FileName)));
+			Assert.Contains("TradosStudioTM.OpenTradosStudioTM: ", File.ReadAllText(DataFile(AddinLogger.FileName)));
 		}
 
 		[Fact]
 		public void StoreTranslation_TMOfOtherDirection_LogsError()
 		{
-			WriteTM(Path1("a.xml"));
-			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='fr-FR'><TM name='A' path='" + Path1("a.xml") + "'/></LanguagePair>");
+			WriteTM(DataFile("a.xml"));
+			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='fr-FR'><TM name='A' path='" + DataFile("a.xml") + "'/></LanguagePair>");
 
 			Store(pairs, "Open", "Ouvrir", FrFR);
 
 			Assert.Equal(new[] { "Trados Studio TM \"A\": the translation was not stored: TargetLanguageIncompatibleWithTM" }, _Log);
-			Assert.Empty(Units(Path1("a.xml")));
-			Assert.Contains("TradosStudioTM.StoreTranslation: Exception: TargetLanguageIncompatibleWithTM", File.ReadAllText(Path1(AddinLogger.FileName)));
+			Assert.Empty(Units(DataFile("a.xml")));
+			Assert.Contains("TradosStudioTM.StoreTranslation: Exception: TargetLanguageIncompatibleWithTM", File.ReadAllText(DataFile(AddinLogger.FileName)));
 		}
 
 		[Fact]
 		public void InactiveLanguagePair_AndUnknownDirection_AreNotServed()
 		{
-			WriteTM(Path1("a.xml"), "Open the file=Datei öffnen");
-			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE' active='false'><TM name='A' path='" + Path1("a.xml") + "'/></LanguagePair>");
+			WriteTM(DataFile("a.xml"), "Open the file=Datei öffnen");
+			TradosStudioLanguagePairs pairs = Load("<LanguagePair source='en-US' target='de-DE' active='false'><TM name='A' path='" + DataFile("a.xml") + "'/></LanguagePair>");
 
 			pairs.Translate(Request("Open the file", 50, 5));
 			pairs.Translate(Request("Open the file", 50, 5, FrFR));
@@ -203,7 +203,7 @@ namespace Tests.DnTradosStudio
 
 			Assert.Equal(1, pairs.GetLanguagePairCount());
 			Assert.Empty(_Matches);
-			Assert.Equal(new[] { "Open the file=Datei öffnen by " }, Units(Path1("a.xml")));
+			Assert.Equal(new[] { "Open the file=Datei öffnen by " }, Units(DataFile("a.xml")));
 		}
 	}
 }
