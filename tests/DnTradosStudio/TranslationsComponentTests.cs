@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests.DnTradosStudio
 {
 	/// <summary>
-	/// T1–T6 as Passolo calls them: Module1 finds DnTradosStudio.dll in the tests' folder and initializes it
+	/// The add-in as Passolo calls it: Module1 finds DnTradosStudio.dll in the tests' folder and initializes it
 	/// with a data folder holding the settings, then forwards the translation functions to it.
 	/// </summary>
 	public unsafe class TranslationsComponentTests : IDisposable
@@ -82,7 +82,7 @@ namespace Tests.DnTradosStudio
 		}
 
 		[Fact]
-		public void T1_Initialize_LoadsTheLanguagePairsOfTheDataFolder()
+		public void Initialize_LoadsTheLanguagePairsOfTheDataFolder()
 		{
 			Initialize();
 
@@ -92,7 +92,7 @@ namespace Tests.DnTradosStudio
 		}
 
 		[Fact]
-		public void T2_PreTranslation_StopsWhenFull()
+		public void PreTranslation_StopsWhenFull()
 		{
 			Initialize();
 			Module1.PAIFN_AbortFunction(0);
@@ -102,7 +102,7 @@ namespace Tests.DnTradosStudio
 		}
 
 		[Fact]
-		public void T3_Translate_SendsFuzzyMatchesToTheRequest()
+		public void Translate_SendsFuzzyMatchesToTheRequest()
 		{
 			Initialize();
 
@@ -110,7 +110,7 @@ namespace Tests.DnTradosStudio
 		}
 
 		[Fact]
-		public void T4_GetConcordances_SendsUnitsHoldingTheWords()
+		public void GetConcordances_SendsUnitsHoldingTheWords()
 		{
 			Initialize();
 
@@ -118,7 +118,7 @@ namespace Tests.DnTradosStudio
 		}
 
 		[Fact]
-		public void T5_StoreTranslation_StoredUnitIsFoundAgain()
+		public void StoreTranslation_StoredUnitIsFoundAgain()
 		{
 			Initialize();
 
@@ -130,7 +130,7 @@ namespace Tests.DnTradosStudio
 		}
 
 		[Fact]
-		public void T6_TMError_IsWrittenToPassolosLogAndTheAddinLog()
+		public void TMError_IsWrittenToPassolosLogAndTheAddinLog()
 		{
 			Initialize("<TM name='Gone' path='" + Path.Combine(_Folder, "gone.xml") + "'/>");
 
