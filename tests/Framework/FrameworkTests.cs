@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Framework
 {
-    // Jobs F1-F14 through Module1's PAIFN_* functions as Passolo calls them: the host's objects are handles
+    // The framework through Module1's PAIFN_* functions as Passolo calls them: the host's objects are handles
     // (GCHandle), the structs Module1 reads and writes are real memory. The add-ins come from the test
     // assembly's folder (PeldeZo, only switched to: its own tests initialize it, and the tests' own add-in in
     // Tests.dll) and a user folder (a copy of Tests.dll).
@@ -71,7 +71,7 @@ namespace Tests.Framework
         static void Put(IntPtr p, string s) => Marshal.Copy((s + "\0").ToCharArray(), 0, p, s.Length + 1);
 
         [Fact]
-        public void F1_FindsLoadsInitializesAndExitsAddIns()
+        public void FindsLoadsInitializesAndExitsAddIns()
         {
             List<string> names = EnumAddIns().Select(Path.GetFileName).ToList();
             Assert.Equal(Index.Keys, names);
@@ -130,7 +130,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F2_AddInCalls()
+        public void AddInCalls()
         {
             Use("Tests.dll");
             char* text = stackalloc char[64];
@@ -153,7 +153,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F3_ParserCalls()
+        public void ParserCalls()
         {
             Use("Tests.dll");
             CPAICustomParserData data = new CPAICustomParserData();
@@ -185,7 +185,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F4_ExportWriterAndImport()
+        public void ExportWriterAndImport()
         {
             Use("Tests.dll");
             IntPtr writer;
@@ -206,7 +206,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F5_CustomEditorAndCustomControls()
+        public void CustomEditorAndCustomControls()
         {
             Use("Tests.dll");
             CPAIResource resource = new CPAIResource { Name = "Dialog" };
@@ -230,7 +230,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F6_Tagging()
+        public void Tagging()
         {
             Use("Tests.dll");
             char* tagged = null, untagged = null, name = null, left = null, right = null;
@@ -243,7 +243,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F7_Tools()
+        public void Tools()
         {
             Use("Tests.dll");
             CPAIToolInfo info = new CPAIToolInfo();
@@ -277,7 +277,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F8_TokenChecks()
+        public void TokenChecks()
         {
             Use("Tests.dll");
             IPAIResource* resource = P<IPAIResource>(new CPAIResource());
@@ -292,7 +292,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F9_Translations()
+        public void Translations()
         {
             Use("Tests.dll");
             Assert.Equal(0, Module1.PAIFN_StoreTerminology(S("file"), S("Datei"), 1033, 1031));
@@ -310,7 +310,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F10_Spelling()
+        public void Spelling()
         {
             Use("Tests.dll");
             CPAISpellCheckData data = new CPAISpellCheckData();
@@ -328,7 +328,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F11_Segmentation()
+        public void Segmentation()
         {
             Use("Tests.dll");
             IntPtr segmenter;
@@ -341,7 +341,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F12_StandardResourceInfo()
+        public void StandardResourceInfo()
         {
             Use("Tests.dll");
             CPAIResource resource = new CPAIResource();
@@ -364,7 +364,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F13_Events()
+        public void Events()
         {
             Use("Tests.dll");
             CPAIProject project = new CPAIProject();
@@ -375,7 +375,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void F14_GlossaryTranslator()
+        public void GlossaryTranslator()
         {
             Use("Tests.dll");
             IntPtr translator;

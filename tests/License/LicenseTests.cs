@@ -18,7 +18,7 @@ namespace Tests.License
     using PSLLICENSE_CONNECT_DATA = PslLicense::PSLLICENSE_CONNECT_DATA;
     using _FILETIME = PslLicense::_FILETIME;
 
-    // Jobs L1-L6 of the licence module, through PLDInitialize and PLDMain as Passolo calls them.
+    // The licence module, through PLDInitialize and PLDMain as Passolo calls them.
     public unsafe class LicenseTests
     {
         static string Folder = Path.GetDirectoryName(typeof(Module1).Assembly.Location);
@@ -55,7 +55,7 @@ namespace Tests.License
         }
 
         [Fact]
-        public void L1_InitializeSetsLanguageAndResolver()
+        public void InitializeSetsLanguageAndResolver()
         {
             CultureInfo old = Thread.CurrentThread.CurrentUICulture;
             Assert.Equal(1, Module1.PLDInitialize(1031));
@@ -68,7 +68,7 @@ namespace Tests.License
 
         // The stand-in refuses: its status text comes back, cut to the caller's buffer.
         [Fact]
-        public void L2_ConnectRefusedWithStatusText()
+        public void ConnectRefusedWithStatusText()
         {
             string text = Connect(typeof(Module1).Assembly.Location, 512, out int result);
             Assert.Equal(0, result);
@@ -90,14 +90,14 @@ namespace Tests.License
         [InlineData(12, 0)]
         [InlineData(13, 103)]
         [InlineData(17, 21)]
-        public void L4_QueriesWithoutLicense(int code, int arg)
+        public void QueriesWithoutLicense(int code, int arg)
         {
             Connect(typeof(Module1).Assembly.Location, 512, out int result);
             Assert.Equal(0, Module1.PLDMain(code, 0, (void*)arg, null, null, 0));
         }
 
         [Fact]
-        public void L5_DialogShowsStatusText()
+        public void DialogShowsStatusText()
         {
             PSLLICENSE_CONNECT_DATA data = Data(typeof(Module1).Assembly.Location);
             StringBuilder shown = new StringBuilder();
@@ -120,7 +120,7 @@ namespace Tests.License
         }
 
         [Fact]
-        public void L6_NoExpirationWithoutLicense()
+        public void NoExpirationWithoutLicense()
         {
             Connect(typeof(Module1).Assembly.Location, 512, out int result);
             _FILETIME time = new _FILETIME { dwLowDateTime = 7 };
