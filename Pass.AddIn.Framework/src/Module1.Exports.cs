@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-// The exports the decompiler left out, in Module1's own style.
+// Module1's exports that initialize an add-in, give its property definitions and resource displays and create its custom controls.
 internal partial class Module1
 {
     internal unsafe static int PAIFN_Initialize(PAISTRUCT_INIT* init, IPAIApplicationTools* apptools, IPAIAddIn* addin)

@@ -2,7 +2,7 @@ using Pass.AddIn.Framework.Native;
 using System;
 using System.Runtime.InteropServices;
 
-// The native functions and data of the C++/CLI module that the decompiler left out.
+// The native functions and data of the C++/CLI module: the switched add-in, the module's runtime state and helpers.
 internal partial class Module1
 {
     /// <summary>
@@ -142,7 +142,7 @@ internal partial class Module1
         }
     }
 
-    // The C++ runtime's exit lists: nothing registers into them here (serves no job).
+    // The C++ runtime's exit lists: nothing registers into them here.
     internal static void _exit_callback()
     {
     }

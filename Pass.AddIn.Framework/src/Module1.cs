@@ -2737,82 +2737,82 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static CustomControlsRoot* CustomControlsRoot_Set(CustomControlsRoot* pcic, IPAINetCustomControls value)
+    internal unsafe static CustomControlsRoot* CustomControlsRoot_Set(CustomControlsRoot* t, IPAINetCustomControls value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static CustomEditorRoot* CustomEditorRoot_Set(CustomEditorRoot* pcic, IPAINetCustomEditor value)
+    internal unsafe static CustomEditorRoot* CustomEditorRoot_Set(CustomEditorRoot* t, IPAINetCustomEditor value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static ExtProjectRoot* ExtProjectRoot_Set(ExtProjectRoot* pcic, IPAINetExtProject value)
+    internal unsafe static ExtProjectRoot* ExtProjectRoot_Set(ExtProjectRoot* t, IPAINetExtProject value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static SpellCheckRoot* SpellCheckRoot_Set(SpellCheckRoot* pcic, IPAINetSpellCheck value)
+    internal unsafe static SpellCheckRoot* SpellCheckRoot_Set(SpellCheckRoot* t, IPAINetSpellCheck value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static ExportWriterRoot* ExportWriterRoot_Set(ExportWriterRoot* pcic, IPAINetExportWriter value)
+    internal unsafe static ExportWriterRoot* ExportWriterRoot_Set(ExportWriterRoot* t, IPAINetExportWriter value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static SegmenterRoot* SegmenterRoot_Set(SegmenterRoot* pcic, IPAINetSegmenter value)
+    internal unsafe static SegmenterRoot* SegmenterRoot_Set(SegmenterRoot* t, IPAINetSegmenter value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static StandardResourceInfoRoot* StandardResourceInfoRoot_Set(StandardResourceInfoRoot* pcic, IPAINetStandardResourceInfo value)
+    internal unsafe static StandardResourceInfoRoot* StandardResourceInfoRoot_Set(StandardResourceInfoRoot* t, IPAINetStandardResourceInfo value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static GlossaryTranslatorRoot* GlossaryTranslatorRoot_Set(GlossaryTranslatorRoot* pcic, IPAINetGlossaryTranslator value)
+    internal unsafe static GlossaryTranslatorRoot* GlossaryTranslatorRoot_Set(GlossaryTranslatorRoot* t, IPAINetGlossaryTranslator value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     internal unsafe static char* UnmanagedString_GetBuffer(CUnmanagedString* str)
@@ -3190,37 +3190,37 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static StringRoot* StringRoot_Create(StringRoot* pcic)
+    internal unsafe static StringRoot* StringRoot_Create(StringRoot* t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(int*)pcic = (int)intPtr.ToPointer();
-        return pcic;
+        *(int*)t = (int)intPtr.ToPointer();
+        return t;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void StringRoot_Release(StringRoot* pcic)
+    internal unsafe static void StringRoot_Release(StringRoot* t)
     {
-        IntPtr intPtr = (IntPtr)(*(int*)pcic);
+        IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Free();
-        *(int*)pcic = 0;
+        *(int*)t = 0;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static StringRoot* StringRoot_Set(StringRoot* pcic, string value)
+    internal unsafe static StringRoot* StringRoot_Set(StringRoot* t, string value)
     {
-        IntPtr intPtr = new IntPtr(*(int*)pcic);
+        IntPtr intPtr = new IntPtr(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         gchandle.Target = value;
-        return pcic;
+        return t;
     }
 
     [SecuritySafeCritical]
-    internal unsafe static string StringRoot_Get(StringRoot* pcic)
+    internal unsafe static string StringRoot_Get(StringRoot* t)
     {
-        IntPtr intPtr = (IntPtr)(*(int*)pcic);
+        IntPtr intPtr = (IntPtr)(*(int*)t);
         GCHandle gchandle = (GCHandle)intPtr;
         return (string)gchandle.Target;
     }

@@ -1,4 +1,4 @@
-// The native side of the C++/CLI module that the decompiler left out: the structs that Module1's signatures
+// The native side of the C++/CLI module: the structs that Module1's signatures
 // name (the host's IPAI* interfaces are opaque pointer targets; the PAISTRUCT_* that Module1 reads or writes
 // itself have the sizes and offsets it uses), the CInternal* objects (8 bytes, the root handle at +4), the
 // root holders and the C++ runtime's types.
