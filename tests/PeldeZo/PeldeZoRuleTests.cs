@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests.PeldeZo
 {
     /// <summary>
-    /// The rules the PeldeZo jobs rest on: plural forms, plural keys, positions, metadata and comments.
+    /// The rules the PeldeZo add-in rests on: plural forms, plural keys, positions, metadata and comments.
     /// </summary>
     public class PeldeZoRuleTests
     {
@@ -53,7 +53,7 @@ namespace Tests.PeldeZo
         [InlineData(1, 0, false, false)]
         public void ArbTargetKeepsOrDropsMetadataAndComments(int doNotWriteMetadata, int discardComments, bool hasMetadata, bool hasComment)
         {
-            var file = PeldeZoHost.NewFile(".arb", PeldeZoJobTests.Arb);
+            var file = PeldeZoHost.NewFile(".arb", PeldeZoAddInTests.Arb);
             file.FileOptions.SetProperty("DoNotWriteMetadataToTarget", doNotWriteMetadata);
             PeldeZoHost.Project.SetProperty("PeldeZo.DiscardComments", discardComments);
 

@@ -12,9 +12,9 @@ using Xunit;
 namespace Tests.PeldeZo
 {
     /// <summary>
-    /// Jobs P1-P11: the PeldeZo add-in as Passolo reaches it through the framework's PAIFN_* functions.
+    /// The PeldeZo add-in as Passolo reaches it through the framework's PAIFN_* functions.
     /// </summary>
-    public unsafe class PeldeZoJobTests
+    public unsafe class PeldeZoAddInTests
     {
         internal const string Json = @"{
   // Greeting
@@ -36,7 +36,7 @@ namespace Tests.PeldeZo
 }";
 
         [Fact]
-        public void P1_InitializeRegistersTheAddInAndCollectsTheHostLanguages()
+        public void InitializeRegistersTheAddInAndCollectsTheHostLanguages()
         {
             PeldeZoHost.Switch();
 
@@ -48,7 +48,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P2_ParseJsonGivesAResourcePerObjectPathAndTokensWithCommentAndPosition()
+        public void ParseJsonGivesAResourcePerObjectPathAndTokensWithCommentAndPosition()
         {
             var file = PeldeZoHost.NewFile(".json", Json);
 
@@ -59,7 +59,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P3_GenerateJsonWritesTheTranslations()
+        public void GenerateJsonWritesTheTranslations()
         {
             var file = PeldeZoHost.NewFile(".json", Json);
             file.Translations["title"] = "Hallo";
@@ -74,7 +74,7 @@ namespace Tests.PeldeZo
         [Theory]
         [InlineData(0, @"{""greeting"":""Hallo"",""_greeting.comment"":""Shown on start"",""Button.Text"":""Anmelden""}")]
         [InlineData(1, @"{""greeting"":""Hallo"",""Button.Text"":""Anmelden""}")]
-        public void P4_ResjsonParsesWithCommentsAndGeneratesWithOrWithoutMetadata(int doNotWriteMetadata, string expected)
+        public void ResjsonParsesWithCommentsAndGeneratesWithOrWithoutMetadata(int doNotWriteMetadata, string expected)
         {
             var file = PeldeZoHost.NewFile(".resjson", "{\n  // Main page\n  \"greeting\": \"Hello\",\n  \"_greeting.comment\": \"Shown on start\",\n  \"Button.Text\": \"Sign \\\"in\\\"\"\n}");
             file.FileOptions.SetProperty("DoNotWriteMetadataToTarget", doNotWriteMetadata);
@@ -90,7 +90,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P5_ParseArbChecksPluralFormsAgainstTheSourceLanguage()
+        public void ParseArbChecksPluralFormsAgainstTheSourceLanguage()
         {
             var file = PeldeZoHost.NewFile(".arb", Arb, 1033);
 
@@ -106,7 +106,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P6_GenerateArbKeepsTheFormattingAndSetsLocaleAndTargetPluralForms()
+        public void GenerateArbKeepsTheFormattingAndSetsLocaleAndTargetPluralForms()
         {
             var file = PeldeZoHost.NewFile(".arb", Arb, 1033, 1049);
             file.Translations["title"] = "Моё";
@@ -140,7 +140,7 @@ namespace Tests.PeldeZo
         [InlineData(".arb", "", "error: The file '{0}' is empty or contains only whitespace characters.")]
         [InlineData(".arb", "{ \"a\" }", "error: The file '{0}' is not a valid ARB file.")]
         [InlineData(".arb", "{}", "warning: The file '{0}' contains no ARB strings.")]
-        public void P7_StructureCheckPassesButParsingRefusesEmptyOrInvalidFiles(string extension, string text, string message)
+        public void StructureCheckPassesButParsingRefusesEmptyOrInvalidFiles(string extension, string text, string message)
         {
             var check = PeldeZoHost.NewFile(extension, text);
             Assert.Equal(0, PeldeZoHost.ParseFile(check, enmParsingTypes.RunFileCheck));
@@ -157,7 +157,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P8_SetupDialogSavesDiscardCommentsToTheProject()
+        public void SetupDialogSavesDiscardCommentsToTheProject()
         {
             PeldeZoHost.Switch();
             PeldeZoHost.AnswerDialog(true);
@@ -169,7 +169,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P9_SourceFileOptionsDialogWritesTheOptionToTheFileOptions()
+        public void SourceFileOptionsDialogWritesTheOptionToTheFileOptions()
         {
             var options = PeldeZoHost.NewFile(".arb", Arb).FileOptions;
             var handle = options.GetPtr();
@@ -182,7 +182,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P10_SourceViewShowsACopyOfTheFileWithTheTokenPositions()
+        public void SourceViewShowsACopyOfTheFileWithTheTokenPositions()
         {
             var file = PeldeZoHost.NewFile(".arb", Arb);
             PeldeZoHost.ParseFile(file, enmParsingTypes.ptTOKENIZE);
@@ -212,7 +212,7 @@ namespace Tests.PeldeZo
         }
 
         [Fact]
-        public void P11_IconsParserDataAndTargetPathRules()
+        public void IconsParserDataAndTargetPathRules()
         {
             PeldeZoHost.Switch();
             var data = new CPAICustomParserData();
