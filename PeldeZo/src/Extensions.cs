@@ -191,17 +191,17 @@ namespace PeldeZo
 
             if (languageIso != null)
             {
-                XDocument doc2;
+                XDocument pluralsDoc;
                 using (var stream = GetEmbeddedResourceStream("PeldeZo.XML.plurals.xml"))
                 {
-                    doc2 = XDocument.Load(stream);
+                    pluralsDoc = XDocument.Load(stream);
                 }
 
-                var languagesNode2 = doc2.Element("Languages");
+                var pluralsLanguagesNode = pluralsDoc.Element("Languages");
 
-                if (languagesNode2 != null)
+                if (pluralsLanguagesNode != null)
                 {
-                    var language = languagesNode2.Elements("Language").FirstOrDefault(x => ((string)x.Attribute("code")) == languageIso);
+                    var language = pluralsLanguagesNode.Elements("Language").FirstOrDefault(x => ((string)x.Attribute("code")) == languageIso);
                     if (language != null)
                     {
                         var pluralsNode = language.Element("pluralForms");

@@ -22,9 +22,9 @@ namespace PeldeZo.Components
             return 0;
         }
 
-        public override IPAINetStandardResourceInfo GetStandardResourceInfo(CPAIResource resoure, int displayId)
+        public override IPAINetStandardResourceInfo GetStandardResourceInfo(CPAIResource resource, int displayId)
         {
-            return new TextDisplayInfo(resoure, ((Pass.AddIn.Framework.AddInComponent)AddInInstance).PAIAddIn);
+            return new TextDisplayInfo(resource, ((Pass.AddIn.Framework.AddInComponent)AddInInstance).PAIAddIn);
         }
     }
 }

@@ -9,14 +9,14 @@ namespace PeldeZo.Components
         private CPAIAddIn _addin;
         private readonly CPAIResource _resource;
 
-        int IPAINetStandardResourceInfo.GetData(ref string c, ref bool e)
+        int IPAINetStandardResourceInfo.GetData(ref string filePath, ref bool temporary)
         {
-            return GetData(ref c, ref e);
+            return GetData(ref filePath, ref temporary);
         }
 
-        int IPAINetStandardResourceInfo.GetTokenTextPosition(CPAIToken c, ref int e, ref int n, ref int x)
+        int IPAINetStandardResourceInfo.GetTokenTextPosition(CPAIToken token, ref int line, ref int col, ref int len)
         {
-            return GetTokenTextPosition(c, ref e, ref n, ref x);
+            return GetTokenTextPosition(token, ref line, ref col, ref len);
         }
 
         int IPAINetStandardResourceInfo.Destroy()

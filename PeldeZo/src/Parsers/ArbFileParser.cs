@@ -672,13 +672,13 @@ namespace PeldeZo.Parsers
                     continue;
                 }
 
-                var withMetatadata = target as IJsonLineInfo;
-                if (withMetatadata.HasLineInfo())
+                var lineInfo = target as IJsonLineInfo;
+                if (lineInfo.HasLineInfo())
                 {
-                    var injectedLineNumber = withMetatadata.LineNumber;
+                    var injectedLineNumber = lineInfo.LineNumber;
                     var escaped = target.Value<string>().Escape();
                     var length = escaped.Length;
-                    var endAt = withMetatadata.LinePosition - 1;
+                    var endAt = lineInfo.LinePosition - 1;
                     var startAt = Math.Max(endAt - length, 0);
 
                     // We have to inject inside arbWithCommentsReplaced (computed new text)
