@@ -168,7 +168,7 @@ namespace PeldeZo.Parsers
             if (token != null)
             {
                 token.SetProperty(name, value);
-                if (name.Equals("description",
+                if (name.Equals(Constants.ArbCommentProperty,
                                 StringComparison.InvariantCultureIgnoreCase))
                 {
                     token.SetProperty(enmTokenProperties.Description, value);
@@ -226,7 +226,7 @@ namespace PeldeZo.Parsers
                                                       <string, JToken>>;
                         foreach (var keyValPair in resAttribsObj)
                         {
-                            if (keyValPair.Key.Equals("description",
+                            if (keyValPair.Key.Equals(Constants.ArbCommentProperty,
                                                        StringComparison.CurrentCultureIgnoreCase))
                             {
                                 var token = keyValPair.Value;
@@ -533,11 +533,11 @@ namespace PeldeZo.Parsers
                 // In this case, the plugin must be
                 // careful not to touch the existing structure,
                 // but simply create a dummy resource.
-                CustomFile.HandleResource(@"Arb.Document", @"doc");
+                CustomFile.HandleResource(Constants.ArbDocument, Constants.Doc);
                 return;
             }
 
-            resource = CustomFile.HandleResource(@"Arb.Document", @"doc");
+            resource = CustomFile.HandleResource(Constants.ArbDocument, Constants.Doc);
             resource.SetProperty(enmResourceProperties.TypeIcon, @"JSON Parser:ArbIcon");
 
             _sourceLanguage = (int)CustomFile.GetProperty(CustFileProperty.SourceLanguage,

@@ -18,7 +18,7 @@ namespace PeldeZo.Parsers
 
         private void ChangeResourcePath(string path)
         {
-            _resource = CustomFile.HandleResource("Json.Root", path, RESTypes.TokenL2, 0);
+            _resource = CustomFile.HandleResource(Constants.JsonRoot, path, RESTypes.TokenL2, 0);
             _resource.SetProperty(enmResourceProperties.IconIdx, 1);
             _resource.SetProperty(enmResourceProperties.IconStr, "JSON Parser:JsonIcon");
         }
@@ -149,12 +149,12 @@ namespace PeldeZo.Parsers
         {
             if (Action == enmParsingTypes.ParsingActionCheckStruct)
             {
-                CustomFile.HandleResource("Json.Root", "doc", RESTypes.TokenL2, 0);
+                CustomFile.HandleResource(Constants.JsonRoot, Constants.Doc, RESTypes.TokenL2, 0);
                 return;
             }
 
             if (_resource == null)
-                ChangeResourcePath("strings");
+                ChangeResourcePath(Constants.Strings);
 
             if (!IsFileStructureOk)
                 throw new FileCheckFailedException();
