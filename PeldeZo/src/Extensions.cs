@@ -37,9 +37,7 @@ namespace PeldeZo
 
             var pattern = @"(?<u_code>\\u\d+)";
             var replacement = @"\${u_code}";
-            var str = Regex.Replace(input, pattern, replacement);
-
-            input = str;
+            input = Regex.Replace(input, pattern, replacement);
             return numMatches;
         }
 
@@ -54,9 +52,7 @@ namespace PeldeZo
 
             var pattern = @"\\(?<slash_code>\\u\d+)";
             var replacement = @"${slash_code}";
-            var str = Regex.Replace(input, pattern, replacement);
-
-            input = str;
+            input = Regex.Replace(input, pattern, replacement);
             return numMatches;
         }
 

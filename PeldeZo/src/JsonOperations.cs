@@ -7,22 +7,19 @@ namespace PeldeZo
     {
         public static void Parse(this string str, out Dictionary<string, string> jsonObject)
         {
-            var parsedJson = JsonConvert.DeserializeObject<Dictionary<string, string>>(str);
-            jsonObject = parsedJson;
+            jsonObject = JsonConvert.DeserializeObject<Dictionary<string, string>>(str);
         }
 
         public static void Parse(this string str, out Dictionary<string, object> jsonObject)
         {
-            var parsedJson = JsonConvert.DeserializeObject<Dictionary<string, object>>(str);
-            jsonObject = parsedJson;
+            jsonObject = JsonConvert.DeserializeObject<Dictionary<string, object>>(str);
         }
 
         public static bool TryParse(this string str, out Dictionary<string, string> jsonObject)
         {
             try
             {
-                var parsedJson = JsonConvert.DeserializeObject<Dictionary<string, string>>(str);
-                jsonObject = parsedJson;
+                jsonObject = JsonConvert.DeserializeObject<Dictionary<string, string>>(str);
                 return true;
             }
             catch (System.Exception)

@@ -663,8 +663,7 @@ namespace PeldeZo.Parsers
             var translatableKeys = _dict.Keys.Where(checkForStrings);
             foreach (var key in translatableKeys)
             {
-                var target = (JObject.Parse(arbWithCommentsReplaced)
-                                                      as JToken)
+                var target = JObject.Parse(arbWithCommentsReplaced)
                                                       .SelectToken(key);
                 if (target == null)
                 {

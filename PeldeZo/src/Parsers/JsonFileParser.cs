@@ -179,8 +179,7 @@ namespace PeldeZo.Parsers
                 // Associate parsed token with the comment on the line above it
                 if ((_comments != null) && (_comments.Any()))
                 {
-                    List<Comment> list = _comments;
-                    Comment comment = list.FirstOrDefault(c => c.LineEnd == (jps.Locator.Line - 1));
+                    Comment comment = _comments.FirstOrDefault(c => c.LineEnd == (jps.Locator.Line - 1));
                     if ((comment != null) && (!string.IsNullOrWhiteSpace(comment.Value)))
                         token.SetProperty(enmTokenProperties.TokenComment, comment.Value);
                 }
